@@ -1,0 +1,12 @@
+/*
+ * Empty subclass of PEPrefabScript that is hidden from the Add Component menu.
+ */
+namespace PrefabEvolution
+{
+	using UnityEngine;
+
+	[AddComponentMenu("")]
+	public class EvolvePrefab : PEPrefabScript
+	{
+	}
+}

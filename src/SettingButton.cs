@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class SettingButton : MonoBehaviour
+{
+    SettingPanel settingPanelControl;
+
+    // Use this for initialization
+    void Start()
+    {
+        GetComponent<UnityEngine.UI.Button>().onClick.AddListener((UnityEngine.Events.UnityAction)delegate
+        {
+            Panel.Open("SettingPanel");
+        }
+        );
+    }
+}

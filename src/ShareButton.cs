@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ShareButton : MonoBehaviour {
+
+// Use this for initialization
+void Start () {
+		GetComponent<UnityEngine.UI.Button>().onClick.AddListener((UnityEngine.Events.UnityAction)delegate() {
+            EzAnalytics.LogEvent("Home", "Share", string.Empty, 0);
+            GameManager.instance.ShareApp();
+        });
+	}
+}
