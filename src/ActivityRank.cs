@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public class ActivityRank : MonoBehaviour
 {
-    public JumpingNumberText jumpingNumber;
+    public NumberText jumpingNumber;
     public Image bgImage;
     public Transform icon;
 
@@ -31,7 +31,7 @@ public class ActivityRank : MonoBehaviour
                 icon.localEulerAngles = new Vector3(0, 0, 180);
             }
 
-            jumpingNumber.Change(GameManager.instance.lastRank,value);
+            jumpingNumber.Tween(GameManager.instance.lastRank,value);
 
             // Saved after the change so the next assignment compares against this rank.
             GameManager.instance.lastRank = value;

@@ -44,7 +44,7 @@ public class Boss : Snake
     {
         // Angle from world right to the head, measured from the camera position; BossDirection
         // turns it into an edge pointer.
-        float angle = Vector2.right.AngleTo(head.transform.position - Camera.main.transform.position);
+        float angle = GameUtil.Angle(Vector2.right, head.transform.position - Camera.main.transform.position);
         GameController.GetInstance().bossDirection.angle = angle;
     }
 

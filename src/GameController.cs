@@ -109,7 +109,7 @@ public class GameController : NMBaseController
 	private void RebornSnakes()
 	{
 		for(int i = 0, size = snakes.Count; i < size; i++) {
-			var snake = snakes[i];
+			var snake = snakes[i] as Snake;
 			if (!snake.alive) {
 				if (snake == player) {
 					WillGameOver();

@@ -514,14 +514,14 @@ public class Snake : MonoBehaviour
 
     public void ForwardTo(Vector2 targetPosition)
     {
-        float destAngle = Vector2Extension.Angle(targetPosition - position);
+        float destAngle = GameUtil.Angle(targetPosition - position);
         float deltaAngle = destAngle - angle;
         this.head.Turn(deltaAngle);
     }
 
     public void BackwardTo(Vector2 targetPosition)
     {
-        float destAngle = Vector2Extension.Angle(targetPosition - position);
+        float destAngle = GameUtil.Angle(targetPosition - position);
         float deltaAngle = 180 + destAngle - angle;
         this.head.Turn(deltaAngle);
     }

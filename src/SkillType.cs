@@ -1,0 +1,13 @@
+/*
+ * Skin skill bits, read from a skin's skillType mask. SkinSkillDesc shows bit 1, 2, 4 and 8 as
+ * SkinSkill0..3; IncreaseLength is the Boss's name for the extra-length bit.
+ */
+[System.Flags]
+public enum SkillType
+{
+    SPEED = 1,
+    EAT_FAST = 2,
+    BODY_CONSUME = 4,
+    MAXLENGTH = 8,
+    IncreaseLength = MAXLENGTH
+}
