@@ -40,7 +40,7 @@ public static class Program
         SceneManager.LoadScene("Home");
         Engine.Frame();
         string line;
-        while ((line = Console.ReadLine()) != null)
+        while (!Engine.HasQuit && (line = Console.ReadLine()) != null)
         {
             line = line.Trim();
             if (line.Length == 0 || line.StartsWith("#"))

@@ -40,11 +40,6 @@ namespace UnityStandardAssets.CrossPlatformInput
             axes[name] = value;
         }
 
-        public static void SetAxisZero(string name)
-        {
-            axes[name] = 0f;
-        }
-
         public static void SetButtonDown(string name)
         {
             held.Add(name);

@@ -37,12 +37,12 @@ public class iTween : MonoBehaviour
         return h;
     }
 
-    public static void MoveTo(GameObject target, Hashtable args) { Launch(target, args, "move", false); }
-    public static void MoveBy(GameObject target, Hashtable args) { Launch(target, args, "move", true); }
-    public static void ScaleTo(GameObject target, Hashtable args) { Launch(target, args, "scale", false); }
-    public static void RotateTo(GameObject target, Hashtable args) { Launch(target, args, "rotate", false); }
-    public static void FadeTo(GameObject target, Hashtable args) { Launch(target, args, "fade", false); }
-    public static void ValueTo(GameObject target, Hashtable args) { Launch(target, args, "value", false); }
+    public static void MoveTo(GameObject target, Hashtable args) { Launch(target, args, "move"); }
+    public static void MoveBy(GameObject target, Hashtable args) { Launch(target, args, "moveby"); }
+    public static void ScaleTo(GameObject target, Hashtable args) { Launch(target, args, "scale"); }
+    public static void RotateTo(GameObject target, Hashtable args) { Launch(target, args, "rotate"); }
+    public static void FadeTo(GameObject target, Hashtable args) { Launch(target, args, "fade"); }
+    public static void ValueTo(GameObject target, Hashtable args) { Launch(target, args, "value"); }
 
     public static void Stop(GameObject target)
     {
@@ -51,9 +51,10 @@ public class iTween : MonoBehaviour
 
     public static void Stop(GameObject target, string type)
     {
+        type = type?.ToLowerInvariant();
         foreach (iTween t in target.GetComponents<iTween>())
         {
-            if (type == null || t.kind != null && type.ToLowerInvariant().StartsWith(t.kind))
+            if (type == null || t.kind != null && (type.StartsWith(t.kind) || t.kind.StartsWith(type)))
             {
                 t.Kill();
             }
@@ -68,12 +69,18 @@ public class iTween : MonoBehaviour
         }
     }
 
-    static void Launch(GameObject target, Hashtable args, string kind, bool by)
+    static void Launch(GameObject target, Hashtable args, string kind)
     {
-        Stop(target, kind);
+        foreach (iTween old in target.GetComponents<iTween>())
+        {
+            if (old.kind == kind)
+            {
+                old.Kill();
+            }
+        }
         iTween t = target.AddComponent<iTween>();
         t.args = args;
-        t.kind = by ? "moveby" : kind;
+        t.kind = kind;
         t.time = args.Contains("time") ? Convert.ToSingle(args["time"]) : 1f;
         t.delay = args.Contains("delay") ? Convert.ToSingle(args["delay"]) : 0f;
         object lt = args["looptype"];

@@ -191,22 +191,17 @@ namespace UnityEngine
 
         static void Apply(GameObject go, string key, JsonElement v, Ctx ctx)
         {
-            if (key == "active")
+            if (key == "active" || key == "layer" || key == "tag")
             {
-                go.SetActive((bool)Convert(v, typeof(bool), go, ctx));
-                return;
-            }
-            if (key == "layer")
-            {
-                int layer = v.ValueKind == JsonValueKind.Number ? v.GetInt32() : LayerMask.NameToLayer(v.GetString());
+                int layer = v.ValueKind == JsonValueKind.Number ? v.GetInt32() : key == "layer" ? LayerMask.NameToLayer(v.GetString()) : 0;
                 if (layer < 0 || layer > 31)
                     throw new LayoutException("unknown layer " + v.GetRawText());
-                go.layer = layer;
-                return;
-            }
-            if (key == "tag")
-            {
-                go.tag = v.GetString();
+                if (key == "active")
+                    go.SetActive((bool)Convert(v, typeof(bool), go, ctx));
+                else if (key == "layer")
+                    go.layer = layer;
+                else
+                    go.tag = v.GetString();
                 return;
             }
             int dot = key.IndexOf('.');
@@ -250,7 +245,9 @@ namespace UnityEngine
                 int dot = parts.Length < 2 ? -1 : parts[1].IndexOf('.');
                 if (dot < 0)
                     throw new LayoutException("bad listener '" + s + "', expected \"PATH:Component.Method[:arg]\"");
-                GameObject go = Find(parts[0], self, ctx);
+                GameObject go = parts[0].StartsWith("@") ? Resources.Load<GameObject>(parts[0].Substring(1)) : Find(parts[0], self, ctx);
+                if (go == null)
+                    throw new LayoutException("no asset " + parts[0]);
                 string cname = parts[1].Substring(0, dot), method = parts[1].Substring(dot + 1);
                 Object target = cname == "GameObject" ? go : go.GetComponent(ComponentType(cname));
                 if (target == null)

@@ -33,20 +33,31 @@ namespace UnityEngine
             }
         }
 
+        bool listed;
+
         void OnEnable()
         {
-            Physics2D.bodies.Add(this);
-            Physics2D.bodyVersion++;
+            if (!listed)
+            {
+                listed = true;
+                Physics2D.bodies.Add(this);
+                Physics2D.bodyVersion++;
+            }
         }
 
         void OnDisable()
         {
-            Physics2D.bodyVersion += Physics2D.bodies.Remove(this) ? 1 : 0;
+            if (listed)
+            {
+                listed = false;
+                Physics2D.bodies.Remove(this);
+                Physics2D.bodyVersion++;
+            }
         }
 
         void OnDestroy()
         {
-            Physics2D.bodyVersion += Physics2D.bodies.Remove(this) ? 1 : 0;
+            OnDisable();
         }
     }
 
@@ -86,7 +97,7 @@ namespace UnityEngine
 
         void OnDestroy()
         {
-            Physics2D.Remove(this);
+            OnDisable();
         }
     }
 
@@ -123,7 +134,7 @@ namespace UnityEngine
         static Shape[] shapes = new Shape[256];
         static Collider2D[] items = new Collider2D[256];
         static int[] seen = new int[256], qseen = new int[256], cellNext = new int[1024], cellItem = new int[1024];
-        static readonly Dictionary<long, int> cellHead = new Dictionary<long, int>();
+        static int[] cellHead = new int[1024];
         static readonly List<int> big = new List<int>();
         static readonly List<Collider2D> fresh = new List<Collider2D>();
         static readonly List<(Collider2D, Collider2D)> enters = new List<(Collider2D, Collider2D)>();
@@ -231,13 +242,18 @@ namespace UnityEngine
         }
 
         // Grid cells covered by a shape's bounds, or false when it covers too many (then it is tested against everything).
-        static bool Cells(ref Shape s, out long x0, out long x1, out long y0, out long y1)
+        static bool Cells(ref Shape s, out int x0, out int x1, out int y0, out int y1)
         {
-            x0 = (long)Math.Floor(s.minX / cell);
-            x1 = (long)Math.Floor(s.maxX / cell);
-            y0 = (long)Math.Floor(s.minY / cell);
-            y1 = (long)Math.Floor(s.maxY / cell);
-            return (x1 - x0 + 1) * (y1 - y0 + 1) <= 64;
+            x0 = (int)Math.Floor(s.minX / cell);
+            x1 = (int)Math.Floor(s.maxX / cell);
+            y0 = (int)Math.Floor(s.minY / cell);
+            y1 = (int)Math.Floor(s.maxY / cell);
+            return (long)(x1 - x0 + 1) * (y1 - y0 + 1) <= 64;
+        }
+
+        static int Bucket(int x, int y)
+        {
+            return ((x * 73856093) ^ (y * 19349663)) & (cellHead.Length - 1);
         }
 
         static void Build()
@@ -268,29 +284,38 @@ namespace UnityEngine
                 }
             }
             cell = nb > 0 ? Math.Max(cell / nb, 0.01f) * 2 : 1f;
-            cellHead.Clear();
+            int size = 1024;
+            while (size < count * 4)
+            {
+                size *= 2;
+            }
+            if (cellHead.Length != size)
+            {
+                cellHead = new int[size];
+            }
+            Array.Fill(cellHead, -1);
             big.Clear();
             fresh.Clear();
             int used = 0;
             for (int i = 0; i < count; i++)
             {
-                if (!Cells(ref shapes[i], out long x0, out long x1, out long y0, out long y1))
+                if (!Cells(ref shapes[i], out int x0, out int x1, out int y0, out int y1))
                 {
                     big.Add(i);
                     continue;
                 }
-                for (long x = x0; x <= x1; x++)
+                for (int x = x0; x <= x1; x++)
                 {
-                    for (long y = y0; y <= y1; y++)
+                    for (int y = y0; y <= y1; y++)
                     {
                         if (used == cellItem.Length)
                         {
                             Array.Resize(ref cellItem, used * 2);
                             Array.Resize(ref cellNext, used * 2);
                         }
-                        long key = (x << 32) ^ (y & 0xffffffffL);
+                        int key = Bucket(x, y);
                         cellItem[used] = i;
-                        cellNext[used] = cellHead.TryGetValue(key, out int head) ? head : -1;
+                        cellNext[used] = cellHead[key];
                         cellHead[key] = used++;
                     }
                 }
@@ -298,39 +323,48 @@ namespace UnityEngine
             built = true;
         }
 
-        static void Visit(ref Shape s, int self, Action<int> visit)
+        // Calls Pair(self, j) (self >= 0) or Hit(j) (self < 0) for every grid candidate near the shape.
+        static void Visit(ref Shape s, int self)
         {
             foreach (int j in big)
             {
-                visit(j);
+                Candidate(self, j);
             }
-            if (!Cells(ref s, out long x0, out long x1, out long y0, out long y1) || big.Contains(self))
+            if (!Cells(ref s, out int x0, out int x1, out int y0, out int y1) || self >= 0 && big.Contains(self))
             {
                 for (int j = 0; j < count; j++)
                 {
-                    visit(j);
+                    Candidate(self, j);
                 }
                 return;
             }
-            for (long x = x0; x <= x1; x++)
+            for (int x = x0; x <= x1; x++)
             {
-                for (long y = y0; y <= y1; y++)
+                for (int y = y0; y <= y1; y++)
                 {
-                    if (cellHead.TryGetValue((x << 32) ^ (y & 0xffffffffL), out int e))
+                    for (int e = cellHead[Bucket(x, y)]; e >= 0; e = cellNext[e])
                     {
-                        for (; e >= 0; e = cellNext[e])
-                        {
-                            visit(cellItem[e]);
-                        }
+                        Candidate(self, cellItem[e]);
                     }
                 }
             }
         }
 
-        public static long tMove, tBuild, tPairs, tMsg;
+        static void Candidate(int self, int j)
+        {
+            if (self >= 0)
+            {
+                Pair(self, j);
+            }
+            else if (qseen[j] != stamp)
+            {
+                qseen[j] = stamp;
+                Hit(items[j]);
+            }
+        }
+
         internal static void Simulate(float dt)
         {
-            var sw = System.Diagnostics.Stopwatch.StartNew();
             foreach (Rigidbody2D rb in bodies.ToArray())
             {
                 if (!rb)
@@ -347,20 +381,16 @@ namespace UnityEngine
                     rb.rotation = rb.rotation + rb.angularVelocity * dt;
                 }
             }
-            tMove += sw.ElapsedTicks; sw.Restart();
             Build();
-            tBuild += sw.ElapsedTicks; sw.Restart();
             now.Clear();
             enters.Clear();
             for (int i = 0; i < count; i++)
             {
                 if (shapes[i].body != null)
                 {
-                    int a = i;
-                    Visit(ref shapes[i], i, j => Pair(a, j));
+                    Visit(ref shapes[i], i);
                 }
             }
-            tPairs += sw.ElapsedTicks; sw.Restart();
             var t = touching;
             touching = now;
             now = t;
@@ -370,7 +400,6 @@ namespace UnityEngine
                 Enter(b, a);
             }
             enters.Clear();
-            tMsg += sw.ElapsedTicks;
         }
 
         static void Pair(int i, int j)
@@ -412,44 +441,47 @@ namespace UnityEngine
             }
         }
 
-        static int Query(Shape q, Collider2D[] results, int layerMask)
+        static Shape query, probe;
+        static Collider2D[] results;
+        static int found, layerMask;
+
+        static bool Hit(Collider2D col)
+        {
+            if (found < results.Length && col.listed && col && (layerMask & (1 << col.gameObject.layer)) != 0)
+            {
+                Compute(col, ref probe);
+                if (Overlap(ref query, ref probe))
+                {
+                    results[found++] = col;
+                }
+            }
+            return found < results.Length;
+        }
+
+        static int Query(Shape q, Collider2D[] res, int mask)
         {
             Bounds(ref q);
-            int found = 0;
+            query = q;
+            results = res;
+            layerMask = mask;
+            found = 0;
             stamp++;
-            var s = new Shape();
-            bool Test(Collider2D col)
-            {
-                if (found < results.Length && col.listed && col && (layerMask & (1 << col.gameObject.layer)) != 0)
-                {
-                    Compute(col, ref s);
-                    if (Overlap(ref q, ref s))
-                    {
-                        results[found++] = col;
-                    }
-                }
-                return found < results.Length;
-            }
             if (!built)
             {
                 foreach (Collider2D col in colliders.ToArray())
                 {
-                    if (!Test(col)) break;
+                    if (!Hit(col)) break;
                 }
-                return found;
             }
-            Visit(ref q, -1, j =>
+            else
             {
-                if (qseen[j] != stamp)
+                Visit(ref q, -1);
+                foreach (Collider2D col in fresh.ToArray())
                 {
-                    qseen[j] = stamp;
-                    Test(items[j]);
+                    if (Array.IndexOf(res, col, 0, found) < 0 && !Hit(col)) break;
                 }
-            });
-            foreach (Collider2D col in fresh.ToArray())
-            {
-                if (Array.IndexOf(results, col, 0, found) < 0 && !Test(col)) break;
             }
+            results = null;
             return found;
         }
 
