@@ -194,22 +194,28 @@ public static class Program
             return;
         string line = new string(' ', depth * 2) + t.name + Describe(t.gameObject);
         Console.WriteLine(line);
-        int count = t.childCount;
-        for (int i = 0; i < count; i++)
+        var children = new List<Transform>();
+        for (int i = 0; i < t.childCount; i++)
+            if (t.GetChild(i).gameObject.activeSelf)
+                children.Add(t.GetChild(i));
+        for (int i = 0; i < children.Count; i++)
         {
-            var child = t.GetChild(i);
-            int same = i;
-            while (same + 1 < count && child.childCount == 0 && Describe(child.gameObject) == ""
-                && t.GetChild(same + 1).name == child.name && t.GetChild(same + 1).childCount == 0)
+            // Same-named active leaves without texts (foods, bodies, bullets) are shown as one line with their count.
+            int same = 1;
+            while (i + same < children.Count && IsPlainLeaf(children[i]) && IsPlainLeaf(children[i + same])
+                && children[i + same].name == children[i].name)
                 same++;
-            if (same > i)
-            {
-                Console.WriteLine(new string(' ', depth * 2 + 2) + child.name + " x" + (same - i + 1));
-                i = same;
-                continue;
-            }
-            Show(child, depth + 1);
+            if (same > 1)
+                Console.WriteLine(new string(' ', depth * 2 + 2) + children[i].name + " x" + same);
+            else
+                Show(children[i], depth + 1);
+            i += same - 1;
         }
+    }
+
+    static bool IsPlainLeaf(Transform t)
+    {
+        return t.childCount == 0 && Describe(t.gameObject) == "";
     }
 
     static string Describe(GameObject obj)
