@@ -46,16 +46,11 @@ namespace UnityEngine
             catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message); }
         }
 
-        static Type Element(Type t)
-        {
-            return t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
-        }
-
         static bool Serializable(Type t)
         {
-            Type e = Element(t);
+            Type e = Serial.Element(t);
             if (e != null)
-                return Element(e) == null && Serializable(e) && (!t.IsArray || t.GetArrayRank() == 1);
+                return Serial.Element(e) == null && Serializable(e) && (!t.IsArray || t.GetArrayRank() == 1);
             return t.IsPrimitive || t == typeof(string) || t.IsEnum
                 || (!t.IsGenericType && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false));
         }
@@ -75,11 +70,11 @@ namespace UnityEngine
             }
             else if (t.IsPrimitive)
                 w.WriteRawValue(System.Convert.ToString(v, CultureInfo.InvariantCulture));
-            else if (Element(t) != null)
+            else if (Serial.Element(t) != null)
             {
                 w.WriteStartArray();
                 foreach (object e in (IList)v ?? new object[0])
-                    Write(w, e, Element(t), depth + 1);
+                    Write(w, e, Serial.Element(t), depth + 1);
                 w.WriteEndArray();
             }
             else
@@ -128,20 +123,14 @@ namespace UnityEngine
                     return Enum.ToObject(t, (long)d);
                 return System.Convert.ChangeType(t == typeof(float) || t == typeof(double) ? d : Math.Truncate(d), t, CultureInfo.InvariantCulture);
             }
-            Type elem = Element(t);
+            Type elem = Serial.Element(t);
             if (elem != null)
             {
                 var items = new List<object>();
                 if (k == JsonValueKind.Array)
                     foreach (JsonElement x in e.EnumerateArray())
                         items.Add(ReadValue(x, elem, null));
-                IList list = t.IsArray ? Array.CreateInstance(elem, items.Count) : (IList)Activator.CreateInstance(t);
-                for (int i = 0; i < items.Count; i++)
-                    if (t.IsArray)
-                        list[i] = items[i];
-                    else
-                        list.Add(items[i]);
-                return list;
+                return Serial.MakeList(t, elem, items);
             }
             object o = old ?? Serial.New(t);
             return k == JsonValueKind.Object ? ReadInto(e, o, t) : o;

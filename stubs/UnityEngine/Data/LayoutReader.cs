@@ -336,17 +336,11 @@ namespace UnityEngine
                 Listen(ev, v, self, ctx);
                 return ev;
             }
-            Type elem = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+            Type elem = Serial.Element(t);
             if (elem != null && k == JsonValueKind.Array)
             {
                 var items = v.EnumerateArray().Select(x => Convert(x, elem, self, ctx)).ToList();
-                IList list = t.IsArray ? Array.CreateInstance(elem, items.Count) : (IList)Activator.CreateInstance(t);
-                for (int i = 0; i < items.Count; i++)
-                    if (t.IsArray)
-                        list[i] = items[i];
-                    else
-                        list.Add(items[i]);
-                return list;
+                return Serial.MakeList(t, elem, items);
             }
             if (k == JsonValueKind.Object && elem == null && !t.IsAbstract)
             {
@@ -409,6 +403,22 @@ namespace UnityEngine
                 members[(t, name)] = m;
             }
             return m;
+        }
+
+        public static Type Element(Type t)
+        {
+            return t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+        }
+
+        public static IList MakeList(Type t, Type elem, List<object> items)
+        {
+            IList list = t.IsArray ? Array.CreateInstance(elem, items.Count) : (IList)Activator.CreateInstance(t);
+            for (int i = 0; i < items.Count; i++)
+                if (t.IsArray)
+                    list[i] = items[i];
+                else
+                    list.Add(items[i]);
+            return list;
         }
 
         public static object New(Type t)
