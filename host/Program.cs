@@ -168,10 +168,12 @@ public static class Program
             throw new ArgumentException("call PATH Component.Method [ARG]");
         string typeName = parts[0].Substring(0, dot), methodName = parts[0].Substring(dot + 1);
         Component component = obj.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == typeName);
-        if (component == null)
+        // A static call (such as LoadingPanel.StartLoading) needs no component on the object.
+        Type type = component != null ? component.GetType() : typeof(GameManager).Assembly.GetType(typeName);
+        if (type == null)
             throw new ArgumentException(obj.name + " has no " + typeName);
         string arg = parts.Length > 1 ? parts[1] : null;
-        var method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+        var method = type.GetMethods(BindingFlags.Public | (component != null ? BindingFlags.Instance : BindingFlags.Static))
             .Where(m => m.Name == methodName && m.GetParameters().Length == (arg != null || IsEvent(m) ? 1 : 0))
             .FirstOrDefault();
         if (method == null)

@@ -62,6 +62,10 @@ public class ExchangePanel : Panel
 
             code = inputCode.text;
 
+            if (string.IsNullOrEmpty(code))
+            {
+                return;
+            }
 
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("appid", EzIds.appID);

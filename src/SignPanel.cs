@@ -41,7 +41,7 @@ public class SignPanel : Panel
     // Use this for initialization
     void Start()
     {
-        if (GameManager.instance.continuousSignCount > 7)
+        if (GameManager.instance.continuousSignCount >= 7)
         {
             GameManager.instance.continuousSignCount = 0;
         }
