@@ -32,7 +32,7 @@ public class SurvivalTests
         string[] shows = GameRun.Shows(output);
         Assert.Contains("Survival \"9\"", shows[0]);
         Assert.Contains("Tips \"Tip：", shows[0]);
-        Assert.Equal(1, Regex.Matches(output, "ByCoin / Magnet").Count);
+        Assert.Single(Regex.Matches(output, "ByCoin / Magnet"));
         Assert.Contains("ByCoin / Treatment", output);
         Assert.Contains("ByCoin / Invincible", output);
         Assert.Contains("CD [fill", shows[1]);

@@ -8,21 +8,10 @@ namespace UnityStandardAssets.CrossPlatformInput
     {
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static readonly Dictionary<string, int> downAt = new Dictionary<string, int>(), upAt = new Dictionary<string, int>();
-        static readonly HashSet<string> held = new HashSet<string>();
 
         public static float GetAxis(string name)
         {
             return axes.TryGetValue(name, out float v) ? v : 0f;
-        }
-
-        public static float GetAxisRaw(string name)
-        {
-            return GetAxis(name);
-        }
-
-        public static bool GetButton(string name)
-        {
-            return held.Contains(name);
         }
 
         public static bool GetButtonDown(string name)
@@ -42,13 +31,11 @@ namespace UnityStandardAssets.CrossPlatformInput
 
         public static void SetButtonDown(string name)
         {
-            held.Add(name);
             downAt[name] = Time.frameCount + 1;
         }
 
         public static void SetButtonUp(string name)
         {
-            held.Remove(name);
             upAt[name] = Time.frameCount + 1;
         }
     }

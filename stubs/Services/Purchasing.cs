@@ -7,7 +7,6 @@ namespace UnityEngine.Purchasing
     public enum ProductType { Consumable, NonConsumable, Subscription }
     public enum FakeStoreUIMode { Default, StandardUser, DeveloperUser }
     public enum AndroidStore { NotSpecified, GooglePlay, AmazonAppStore, CloudMoolah, SamsungApps, XiaomiMiPay }
-    public enum AppStore { NotSpecified, GooglePlay, AmazonAppStore, CloudMoolah, SamsungApps, XiaomiMiPay, MacAppStore, AppleAppStore, WinRT, fake }
     public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
     public enum PurchaseProcessingResult { Complete, Pending }
     public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
@@ -43,23 +42,9 @@ namespace UnityEngine.Purchasing
         public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId; this.type = type; }
     }
 
-    public class ProductMetadata
-    {
-        public string localizedPriceString = "$0.99";
-        public string localizedTitle = string.Empty;
-        public string localizedDescription = string.Empty;
-        public string isoCurrencyCode = "USD";
-        public decimal localizedPrice = 0.99m;
-    }
-
     public class Product
     {
         public ProductDefinition definition;
-        public ProductMetadata metadata = new ProductMetadata();
-        public bool availableToPurchase = true;
-        public bool hasReceipt;
-        public string receipt;
-        public string transactionID;
     }
 
     public class ProductCollection
@@ -88,7 +73,6 @@ namespace UnityEngine.Purchasing
         static StandardPurchasingModule instance;
         public FakeStoreUIMode useFakeStoreUIMode;
         public AndroidStore androidStore = AndroidStore.GooglePlay;
-        public AppStore appStore = AppStore.GooglePlay;
         public static StandardPurchasingModule Instance() { return instance ?? (instance = new StandardPurchasingModule()); }
     }
 

@@ -6,8 +6,6 @@ namespace UnityEngine;
 public sealed class Camera : Behaviour
 {
     static readonly List<Camera> s_All = new List<Camera>();
-    [SerializeField] float m_OrthographicSize = 5;
-    public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
     // The enabled camera tagged MainCamera (or named "Main Camera"), else the first enabled one.
     public static Camera main
     {
@@ -33,11 +31,8 @@ public sealed class SpriteRenderer : Renderer
 {
     [SerializeField] Sprite m_Sprite;
     [SerializeField] Color m_Color = Color.white;
-    [SerializeField] bool m_FlipX, m_FlipY;
     public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
     public Color color { get => m_Color; set => m_Color = value; }
-    public bool flipX { get => m_FlipX; set => m_FlipX = value; }
-    public bool flipY { get => m_FlipY; set => m_FlipY = value; }
 }
 
 public sealed class ParticleSystem : Component

@@ -203,7 +203,6 @@ public class Behaviour : Component
             Engine.EnabledChanged(this);
         }
     }
-    public bool isActiveAndEnabled => m_On;
 }
 
 public class MonoBehaviour : Behaviour
@@ -227,6 +226,5 @@ public class MonoBehaviour : Behaviour
     public void StopCoroutine(IEnumerator routine) => Engine.StopRoutines(this, r => r.m_Root == routine);
     public void StopCoroutine(Coroutine routine) => Engine.StopRoutines(this, r => r == routine);
     public void StopCoroutine(string methodName) => Engine.StopRoutines(this, r => r.m_Method == methodName);
-    public void StopAllCoroutines() => Engine.StopRoutines(this, null);
     public static void print(object message) => Debug.Log(message);
 }

@@ -16,7 +16,6 @@ public class Object
     public string name { get => GetName(); set => SetName(value); }
     internal virtual string GetName() => m_Name;
     internal virtual void SetName(string v) => m_Name = v;
-    public int GetInstanceID() => m_Id;
     public override int GetHashCode() => m_Id;
     public override bool Equals(object o) => o is Object other ? this == other : o == null && IsNull(this);
     public override string ToString() => IsNull(this) ? "null" : name + " (" + GetType().FullName + ")";
@@ -27,7 +26,6 @@ public class Object
 
     public static void Destroy(Object obj) => Engine.Destroy(obj, 0f);
     public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
-    public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
     public static void DontDestroyOnLoad(Object target)
     {
         GameObject go = target as GameObject ?? (target as Component)?.gameObject;

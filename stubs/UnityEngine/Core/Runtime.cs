@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine.Headless;
 
 namespace UnityEngine;
@@ -37,10 +36,8 @@ public static class Time
     }
 
     public static float deltaTime => s_InFixed ? fixedDeltaTime : s_Delta;
-    public static float unscaledDeltaTime => FrameTime;
     public static float fixedDeltaTime { get; set; } = 0.02f;
     public static float time => (float)(s_InFixed ? s_FixedTime : s_Time);
-    public static float unscaledTime => (float)s_Unscaled;
     public static float realtimeSinceStartup => (float)s_Unscaled;
     public static float timeSinceLevelLoad => (float)(s_Time - s_LevelStart);
     public static int frameCount => s_Frames;
@@ -61,7 +58,6 @@ public class Logger : ILogger
 public static class Debug
 {
     static readonly Logger s_Logger = new Logger();
-    public static ILogger unityLogger => s_Logger;
     public static ILogger logger => s_Logger;
 
     static void Write(string prefix, object message)
@@ -72,7 +68,6 @@ public static class Debug
     public static void Log(object message, Object context = null) => Write("", message);
     public static void LogWarning(object message, Object context = null) => Write("Warning: ", message);
     public static void LogError(object message, Object context = null) => Write("Error: ", message);
-    public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
     public static void LogException(Exception exception, Object context = null)
     {
         Write("Exception: ", exception.GetType().Name + ": " + exception.Message);
@@ -98,11 +93,9 @@ public static class Application
 {
     internal static RuntimePlatform s_Platform = RuntimePlatform.Android;
     public static RuntimePlatform platform => s_Platform;
-    public static bool isEditor => s_Platform == RuntimePlatform.WindowsEditor || s_Platform == RuntimePlatform.OSXEditor || s_Platform == RuntimePlatform.LinuxEditor;
     public static int targetFrameRate { get; set; } = -1;
     public static string version => "1.0";
     public static string dataPath => ((Engine.ProjectRoot ?? ".") + "/Assets").Replace('\\', '/');
-    public static string persistentDataPath => Path.GetDirectoryName(Engine.PrefsFile ?? Path.GetFullPath("x")).Replace('\\', '/');
     public static string installerName => s_Platform == RuntimePlatform.Android ? "com.android.vending" : "";
     public static SystemLanguage systemLanguage => SystemLanguage.English;
     public static void OpenURL(string url) => Console.Out.WriteLine("OpenURL " + url);
@@ -133,7 +126,6 @@ public static class Input
     static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_NextDown = new HashSet<KeyCode>(), s_NextUp = new HashSet<KeyCode>();
     static HashSet<KeyCode> s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
 
-    public static bool GetKey(KeyCode key) => s_Held.Contains(key);
     public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
     public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
     public static void SimulateKey(KeyCode key, bool down)
@@ -182,7 +174,6 @@ public sealed class WaitForEndOfFrame : YieldInstruction { }
 public class AsyncOperation : YieldInstruction
 {
     public bool isDone { get; private set; }
-    public float progress => isDone ? 1f : allowSceneActivation ? 0f : 0.9f;
     public bool allowSceneActivation { get; set; } = true;
     public event Action<AsyncOperation> completed;
     internal void Done()

@@ -9,8 +9,6 @@ public struct Scene
 {
     internal Scene(string name) => this.name = name;
     public string name { get; }
-    public bool isLoaded => name != null;
-    public bool IsValid() => name != null;
 }
 
 public static class SceneManager

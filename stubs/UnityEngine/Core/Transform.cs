@@ -91,10 +91,6 @@ public class Transform : Component, IEnumerable
         }
         return t;
     }
-    public void DetachChildren() { foreach (var c in m_Children.ToArray()) c.SetParent(null, true); }
-    List<Transform> Siblings => m_Parent != null ? m_Parent.m_Children : m_GO.m_SceneRoot ? Engine.s_Roots.ConvertAll(g => g.m_Transform) : null;
-    public int GetSiblingIndex() => Siblings?.IndexOf(this) ?? 0;
-    public void SetAsFirstSibling() => SetSiblingIndex(0);
     public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
     public void SetSiblingIndex(int index)
     {
@@ -141,7 +137,6 @@ public class Transform : Component, IEnumerable
         var v = Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition);
         return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
     }
-    public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
     public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) => Rotate(Quaternion.Euler(eulers), relativeTo);
     public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
@@ -153,7 +148,6 @@ public class Transform : Component, IEnumerable
         else
             rotation = q * rotation;
     }
-    public void Translate(Vector3 translation, Space relativeTo = Space.Self) => position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
 }
 
 // A plain rectangle: rect is sizeDelta around the pivot.
@@ -163,6 +157,5 @@ public sealed class RectTransform : Transform
     [SerializeField] Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
     public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
     public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
-    public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
     public Rect rect => new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y);
 }

@@ -8,7 +8,7 @@ namespace UnityEngine
         public static string systemCopyBuffer { get; set; } = "";
     }
 
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         readonly string className;
         public AndroidJavaObject(string className, params object[] args) { this.className = className; }
@@ -17,7 +17,6 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args) { Invoke(methodName, args); }
         public T CallStatic<T>(string methodName, params object[] args) { return (T)Invoke(methodName, args); }
         public T GetStatic<T>(string fieldName) { return default(T); }
-        public void Dispose() { }
 
         object Invoke(string method, object[] args)
         {

@@ -16,12 +16,6 @@ namespace UnityEngine
         public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
         public static object FromJson(string json, Type type) { return string.IsNullOrEmpty(json) ? null : Read(json, Serial.New(type)); }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (!string.IsNullOrEmpty(json))
-                Read(json, objectToOverwrite);
-        }
-
         public static string ToJson(object obj, bool prettyPrint)
         {
             if (obj == null)

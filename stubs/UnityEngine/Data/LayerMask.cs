@@ -16,7 +16,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) { return m.m_Mask; }
         public static implicit operator LayerMask(int v) { return new LayerMask { m_Mask = v }; }
         public static int NameToLayer(string layerName) { return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(Layers.Names, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? Layers.Names[layer] : ""; }
 
         public static int GetMask(params string[] layerNames)
         {

@@ -50,7 +50,6 @@ namespace UnityEngine.EventSystems
         }
 
         public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
         public Vector2 position { get; set; }
     }
 }

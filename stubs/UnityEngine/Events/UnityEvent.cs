@@ -22,29 +22,9 @@ namespace UnityEngine.Events
         List<Call> persistent = new List<Call>();
         readonly List<Delegate> runtime = new List<Delegate>();
 
-        public int GetPersistentEventCount()
-        {
-            return persistent.Count;
-        }
-
-        public Object GetPersistentTarget(int index)
-        {
-            return persistent[index].target;
-        }
-
-        public string GetPersistentMethodName(int index)
-        {
-            return persistent[index].method;
-        }
-
         public void AddPersistentListener(Object target, string methodName, string argument)
         {
             persistent.Add(new Call { target = target, method = methodName, argument = argument });
-        }
-
-        public void RemoveAllListeners()
-        {
-            runtime.Clear();
         }
 
         protected void AddDelegate(Delegate d)

@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float angularVelocity;
-        public bool isKinematic;
-        public float gravityScale = 1f;
         float lastRotation;
 
         public Vector2 position
