@@ -9,8 +9,7 @@ public class iTween : MonoBehaviour
 {
     public enum EaseType
     {
-        easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic,
-        easeInSine, easeOutSine, easeInOutSine, easeInBack, easeOutBack, easeInOutBack, linear, spring, punch
+        easeInOutQuad, easeInOutSine, easeOutBack, linear
     }
 
     public enum LoopType
@@ -24,7 +23,6 @@ public class iTween : MonoBehaviour
     LoopType loop;
     bool started, done, forward = true;
     Vector3 from, to;
-    object valueFrom, valueTo;
     readonly List<KeyValuePair<Component, float>> faded = new List<KeyValuePair<Component, float>>();
 
     public static Hashtable Hash(params object[] args)
@@ -46,24 +44,7 @@ public class iTween : MonoBehaviour
 
     public static void Stop(GameObject target)
     {
-        Stop(target, null);
-    }
-
-    public static void Stop(GameObject target, string type)
-    {
-        type = type?.ToLowerInvariant();
         foreach (iTween t in target.GetComponents<iTween>())
-        {
-            if (type == null || t.kind != null && (type.StartsWith(t.kind) || t.kind.StartsWith(type)))
-            {
-                t.Kill();
-            }
-        }
-    }
-
-    public static void Stop()
-    {
-        foreach (iTween t in FindObjectsOfType<iTween>())
         {
             t.Kill();
         }
@@ -81,10 +62,9 @@ public class iTween : MonoBehaviour
         iTween t = target.AddComponent<iTween>();
         t.args = args;
         t.kind = kind;
-        t.time = args.Contains("time") ? Convert.ToSingle(args["time"]) : 1f;
-        t.delay = args.Contains("delay") ? Convert.ToSingle(args["delay"]) : 0f;
-        object lt = args["looptype"];
-        t.loop = lt is string s ? (LoopType)Enum.Parse(typeof(LoopType), s, true) : lt is LoopType l ? l : LoopType.none;
+        t.time = t.F("time", 1f);
+        t.delay = t.F("delay", 0f);
+        t.loop = args["looptype"] is LoopType l ? l : LoopType.none;
     }
 
     void Kill()
@@ -101,13 +81,9 @@ public class iTween : MonoBehaviour
         return args.Contains(key) ? Convert.ToSingle(args[key]) : fallback;
     }
 
-    Vector3 V(string key, Vector3 fallback)
+    Vector3 V(string key)
     {
-        object v = args[key];
-        if (v is Vector3 v3) return v3;
-        if (v is Vector2 v2) return v2;
-        if (v is Transform tr) return kind == "scale" ? tr.localScale : tr.position;
-        return new Vector3(F("x", fallback.x), F("y", fallback.y), F("z", fallback.z));
+        return args[key] is Vector3 v ? v : new Vector3(F("x", 0f), F("y", 0f), F("z", 0f));
     }
 
     bool Local
@@ -120,7 +96,7 @@ public class iTween : MonoBehaviour
         switch (kind)
         {
             case "moveby":
-                to = V("amount", Vector3.zero);
+                to = V("amount");
                 if (!(args["space"] is Space sp) || sp == Space.Self)
                 {
                     float a = transform.eulerAngles.z * Mathf.Deg2Rad, c = Mathf.Cos(a), s = Mathf.Sin(a);
@@ -129,15 +105,15 @@ public class iTween : MonoBehaviour
                 break;
             case "move":
                 from = Local ? transform.localPosition : transform.position;
-                to = V("position", from);
+                to = V("position");
                 break;
             case "scale":
                 from = transform.localScale;
-                to = V("scale", from);
+                to = V("scale");
                 break;
             case "rotate":
                 from = Local ? transform.localEulerAngles : transform.eulerAngles;
-                to = V("rotation", from);
+                to = V("rotation");
                 break;
             case "fade":
                 bool children = !(args["includechildren"] is bool b) || b;
@@ -149,11 +125,11 @@ public class iTween : MonoBehaviour
                 {
                     faded.Add(new KeyValuePair<Component, float>(r, r.color.a));
                 }
-                to.x = F("alpha", F("amount", 0f));
+                to.x = F("alpha", 0f);
                 break;
             case "value":
-                valueFrom = args["from"] is Vector3 || args["from"] is Color ? args["from"] : F("from", 0f);
-                valueTo = args["to"] is Vector3 || args["to"] is Color ? args["to"] : F("to", 0f);
+                from.x = F("from", 0f);
+                to.x = F("to", 0f);
                 break;
         }
     }
@@ -187,9 +163,7 @@ public class iTween : MonoBehaviour
                 }
                 break;
             case "value":
-                if (valueFrom is Vector3 v0) return Vector3.Lerp(v0, (Vector3)valueTo, u);
-                if (valueFrom is Color c0) return Color.Lerp(c0, (Color)valueTo, u);
-                return Mathf.Lerp((float)valueFrom, (float)valueTo, u);
+                return Mathf.Lerp(from.x, to.x, u);
         }
         last = u;
         return null;
@@ -201,8 +175,7 @@ public class iTween : MonoBehaviour
         {
             return;
         }
-        GameObject target = args[key + "target"] as GameObject ?? gameObject;
-        target.SendMessage(method, args.Contains(key + "params") ? args[key + "params"] : value, SendMessageOptions.DontRequireReceiver);
+        gameObject.SendMessage(method, value);
     }
 
     void Update()
@@ -226,7 +199,6 @@ public class iTween : MonoBehaviour
             elapsed -= delay;
             started = true;
             Begin();
-            Call("onstart", null);
         }
         float t = time > 0 ? Mathf.Clamp01(elapsed / time) : 1f;
         Call("onupdate", Apply(forward ? t : 1f - t));
@@ -234,14 +206,12 @@ public class iTween : MonoBehaviour
         {
             return;
         }
+        Call("oncomplete", null);
         if (loop == LoopType.none)
         {
-            done = true;
-            Call("oncomplete", null);
             Kill();
             return;
         }
-        Call("oncomplete", null);
         elapsed = time > 0 ? Mathf.Min(elapsed - time, time) : 0f;
         if (loop == LoopType.pingPong)
         {

@@ -142,7 +142,7 @@ public static class EzRemoteConfig
         yield return null;
         string text;
         byte[] bytes;
-        if (EzRestApi.Send(System.Net.Http.HttpMethod.Get, url + "?package=" + EzIds.appID, null, out text, out bytes))
+        if (EzRestApi.Send(HttpMethod.Get, url + "?package=" + EzIds.appID, null, out text, out bytes))
         {
             try
             {
@@ -201,7 +201,7 @@ public static class EzImageLoader
         yield return null;
         string text;
         byte[] bytes;
-        bool ok = EzRestApi.Send(System.Net.Http.HttpMethod.Get, url, null, out text, out bytes);
+        bool ok = EzRestApi.Send(HttpMethod.Get, url, null, out text, out bytes);
         Debug.Log("EzImageLoader: " + url + (ok ? " cached" : " error: " + text));
         if (ok)
         {

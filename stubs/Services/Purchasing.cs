@@ -37,9 +37,8 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id;
-        public string storeSpecificId;
         public ProductType type;
-        public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId; this.type = type; }
+        public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
     }
 
     public class Product
@@ -60,12 +59,9 @@ namespace UnityEngine.Purchasing
         public PurchaseEventArgs(Product p) { purchasedProduct = p; }
     }
 
-    public class IDs : IEnumerable<KeyValuePair<string, string>>
+    public class IDs
     {
-        Dictionary<string, string> map = new Dictionary<string, string>();
-        public void Add(string id, params string[] stores) { foreach (var s in stores) map[s] = id; }
-        public IEnumerator<KeyValuePair<string, string>> GetEnumerator() { return map.GetEnumerator(); }
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return map.GetEnumerator(); }
+        public void Add(string id, params string[] stores) { }
     }
 
     public class StandardPurchasingModule
@@ -83,7 +79,7 @@ namespace UnityEngine.Purchasing
         public ConfigurationBuilder AddProduct(string id, ProductType type) { return AddProduct(id, type, null); }
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            products.Add(new ProductDefinition(id, id, type));
+            products.Add(new ProductDefinition(id, type));
             return this;
         }
     }
@@ -141,7 +137,7 @@ namespace UnityEngine.Purchasing
         public void InitiatePurchase(string productId)
         {
             Debug.Log("Purchasing: purchase " + productId + " declined (PaymentDeclined)");
-            var p = collection.WithID(productId) ?? new Product { definition = new ProductDefinition(productId, productId, ProductType.Consumable) };
+            var p = collection.WithID(productId) ?? new Product { definition = new ProductDefinition(productId, ProductType.Consumable) };
             listener.OnPurchaseFailed(p, PurchaseFailureReason.PaymentDeclined);
         }
 

@@ -3,14 +3,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine.Events;
 
 namespace UnityEngine.Headless;
 
 public static partial class Engine
 {
-    internal static Object Clone(Object original, Transform parent, bool world, bool setPos, Vector3 pos, Quaternion rot)
+    internal static Object Clone(Object original)
     {
         if (original == null)
             throw new ArgumentException("The Object you want to instantiate is null.");
@@ -23,14 +22,9 @@ public static partial class Engine
         foreach (var pair in map)
             if (pair.Key is Component)
                 CopyFields(pair.Key, pair.Value, map, 0);
-        Vector3 wp = setPos ? pos : src.m_Transform.position;
-        Quaternion wr = setPos ? rot : src.m_Transform.rotation;
-        Link(root, parent);
-        if (parent == null || world)
-        {
-            root.m_Transform.position = wp;
-            root.m_Transform.rotation = wr;
-        }
+        Link(root, null);
+        root.m_Transform.position = src.m_Transform.position;
+        root.m_Transform.rotation = src.m_Transform.rotation;
         Refresh(root);
         return map[original];
     }
@@ -110,9 +104,7 @@ public static partial class Engine
                 r.Add(Copy(e, map, depth + 1));
             return r;
         }
-        var t = v.GetType();
-        var c = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-            ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+        var c = Serial.New(v.GetType());
         CopyFields(v, c, map, depth + 1);
         return c;
     }

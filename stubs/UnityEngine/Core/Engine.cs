@@ -167,7 +167,7 @@ public static partial class Engine
                 if (c.m_On)
                     Disable(c);
                 if (c is MonoBehaviour mb)
-                    StopRoutines(mb, null);
+                    StopRoutines(mb);
             }
         }
         foreach (var t in go.m_Transform.m_Children.ToArray())
@@ -251,7 +251,7 @@ public static partial class Engine
             if (ps.Length > 0 && arg == null && ps[0].ParameterType.IsValueType)
                 arg = Activator.CreateInstance(ps[0].ParameterType);
             if (m.Invoke(c, ps.Length == 0 ? null : new[] { arg }) is IEnumerator e && c is MonoBehaviour mb)
-                StartRoutine(mb, e, null);
+                StartRoutine(mb, e);
         }
         catch (Exception e)
         {
@@ -381,8 +381,8 @@ public static partial class Engine
         c.m_On = false;
         if (c is MonoBehaviour mb)
         {
-            StopRoutines(mb, null);
-            CancelInvokes(mb, null);
+            StopRoutines(mb);
+            CancelInvokes(mb);
         }
     }
 
@@ -416,26 +416,26 @@ public static partial class Engine
         return null;
     }
 
-    internal static List<Object> FindObjects(Type type, bool first)
+    internal static Object FindObject(Type type)
     {
-        var list = new List<Object>();
         foreach (var r in s_Roots.ToArray())
-            if (!first || list.Count == 0)
-                FindObjectsIn(r, type, first, list);
-        return list;
+            if (FindObjectIn(r, type) is Object found)
+                return found;
+        return null;
     }
-    static void FindObjectsIn(GameObject go, Type type, bool first, List<Object> list)
+    static Object FindObjectIn(GameObject go, Type type)
     {
         if (!go.m_Active || go.m_Destroyed)
-            return;
+            return null;
         if (type.IsInstanceOfType(go))
-            list.Add(go);
+            return go;
         foreach (var c in go.m_Comps)
-            if (!c.m_Destroyed && type.IsInstanceOfType(c) && (!first || list.Count == 0))
-                list.Add(c);
+            if (!c.m_Destroyed && type.IsInstanceOfType(c))
+                return c;
         foreach (var t in go.m_Transform.m_Children)
-            if (!first || list.Count == 0)
-                FindObjectsIn(t.m_GO, type, first, list);
+            if (FindObjectIn(t.m_GO, type) is Object found)
+                return found;
+        return null;
     }
 
     // ---- Invoke ----
@@ -446,11 +446,11 @@ public static partial class Engine
         mb.m_Invokes++;
         s_Invokes.Add(new Invocation { mb = mb, name = name, due = Time.s_Time + Math.Max(0f, time), rate = rate, seq = s_InvokeSeq++ });
     }
-    internal static void CancelInvokes(MonoBehaviour mb, string name)
+    static void CancelInvokes(MonoBehaviour mb)
     {
         if (mb.m_Invokes > 0)
             foreach (var i in s_Invokes)
-                if (!i.dead && i.mb == (object)mb && (name == null || i.name == name))
+                if (!i.dead && i.mb == (object)mb)
                     Kill(i);
     }
     static void Kill(Invocation i)
@@ -458,7 +458,6 @@ public static partial class Engine
         i.dead = true;
         i.mb.m_Invokes--;
     }
-    internal static bool IsInvoking(MonoBehaviour mb, string name) => mb.m_Invokes > 0 && s_Invokes.Exists(i => !i.dead && i.mb == (object)mb && i.name == name);
     static void RunInvokes()
     {
         var due = s_Invokes.FindAll(i => !i.dead && i.due <= Time.s_Time + 1e-6);
@@ -479,15 +478,15 @@ public static partial class Engine
     }
 
     // ---- coroutines ----
-    internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator routine, string method)
+    internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator routine)
     {
         if (routine == null || !mb.m_GO.m_Live || mb.m_Destroyed)
         {
-            Debug.LogError(routine == null ? "Coroutine '" + method + "' couldn't be started!"
+            Debug.LogError(routine == null ? "Coroutine '' couldn't be started!"
                 : "Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
             return null;
         }
-        var co = new Coroutine { m_Owner = mb, m_Root = routine, m_Method = method };
+        var co = new Coroutine { m_Owner = mb };
         co.m_Stack.Add(routine);
         mb.m_Routines++;
         s_Routines.Add(co);
@@ -495,11 +494,11 @@ public static partial class Engine
         return co;
     }
 
-    internal static void StopRoutines(MonoBehaviour mb, Predicate<Coroutine> match)
+    static void StopRoutines(MonoBehaviour mb)
     {
         if (mb.m_Routines > 0)
             foreach (var co in s_Routines.ToArray())
-                if (co.m_Owner == (object)mb && (match == null || match(co)))
+                if (co.m_Owner == (object)mb)
                     Finish(co);
     }
 

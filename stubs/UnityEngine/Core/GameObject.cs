@@ -99,17 +99,9 @@ public sealed class GameObject : Object
         return default;
     }
     public Component GetComponent(Type type) => m_Comps.Find(type.IsInstanceOfType);
-    public Component GetComponent(string type) => m_Comps.Find(c => c.GetType().Name == type);
     public T[] GetComponents<T>() => Gather<T>(false, true, false).ToArray();
     public T GetComponentInChildren<T>(bool includeInactive = false) { var l = Gather<T>(true, includeInactive, true); return l.Count > 0 ? l[0] : default; }
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Gather<T>(true, includeInactive, false).ToArray();
-    public T GetComponentInParent<T>()
-    {
-        for (var t = m_Transform; t != null; t = t.m_Parent)
-            if (t.m_GO.GetComponent<T>() is T c)
-                return c;
-        return default;
-    }
     List<T> Gather<T>(bool children, bool inactive, bool first)
     {
         var list = new List<T>();
@@ -140,25 +132,13 @@ public sealed class GameObject : Object
         }
     }
 
-    public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-    public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-    public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-    public void SendMessage(string methodName, object value, SendMessageOptions options)
+    public void SendMessage(string methodName, object value)
     {
         if (!m_Live)
             return;
-        bool any = false;
         foreach (var c in m_Comps.ToArray())
-        {
-            var m = c.m_Destroyed ? null : Msgs.Find(c.GetType(), methodName, value == null ? 2 : 1);
-            if (m != null)
-            {
-                any = true;
-                Engine.Call(c, m, value);
-            }
-        }
-        if (!any && options == SendMessageOptions.RequireReceiver)
-            Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            if (!c.m_Destroyed)
+                Engine.Call(c, Msgs.Find(c.GetType(), methodName, value == null ? 2 : 1), value);
     }
 }
 
@@ -177,15 +157,16 @@ public class Component : Object
     public string tag { get => m_GO.tag; set => m_GO.tag = value; }
     public bool CompareTag(string tag) => m_GO.CompareTag(tag);
     public T GetComponent<T>() => m_GO.GetComponent<T>();
-    public Component GetComponent(Type type) => m_GO.GetComponent(type);
-    public Component GetComponent(string type) => m_GO.GetComponent(type);
     public T[] GetComponents<T>() => m_GO.GetComponents<T>();
     public T GetComponentInChildren<T>(bool includeInactive = false) => m_GO.GetComponentInChildren<T>(includeInactive);
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GO.GetComponentsInChildren<T>(includeInactive);
-    public T GetComponentInParent<T>() => m_GO.GetComponentInParent<T>();
-    public void SendMessage(string methodName) => m_GO.SendMessage(methodName);
-    public void SendMessage(string methodName, object value) => m_GO.SendMessage(methodName, value);
-    public void SendMessage(string methodName, object value, SendMessageOptions options) => m_GO.SendMessage(methodName, value, options);
+    public T GetComponentInParent<T>()
+    {
+        for (var t = transform; t != null; t = t.m_Parent)
+            if (t.m_GO.GetComponent<T>() is T c)
+                return c;
+        return default;
+    }
 }
 
 public class Behaviour : Component
@@ -211,20 +192,6 @@ public class MonoBehaviour : Behaviour
 
     public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1f);
     public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
-    public void CancelInvoke() => Engine.CancelInvokes(this, null);
-    public void CancelInvoke(string methodName) => Engine.CancelInvokes(this, methodName);
-    public bool IsInvoking() => m_Invokes > 0;
-    public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
 
-    public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartRoutine(this, routine, null);
-    public Coroutine StartCoroutine(string methodName, object value = null)
-    {
-        var m = Msgs.Find(GetType(), methodName, value == null ? 2 : 1);
-        var r = m?.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }) as IEnumerator;
-        return Engine.StartRoutine(this, r, methodName);
-    }
-    public void StopCoroutine(IEnumerator routine) => Engine.StopRoutines(this, r => r.m_Root == routine);
-    public void StopCoroutine(Coroutine routine) => Engine.StopRoutines(this, r => r == routine);
-    public void StopCoroutine(string methodName) => Engine.StopRoutines(this, r => r.m_Method == methodName);
-    public static void print(object message) => Debug.Log(message);
+    public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartRoutine(this, routine);
 }

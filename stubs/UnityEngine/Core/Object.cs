@@ -34,24 +34,10 @@ public class Object
     }
 
     internal Object ShallowClone() => (Object)MemberwiseClone();
-    public static Object Instantiate(Object original) => Engine.Clone(original, null, true, false, default, default);
-    public static Object Instantiate(Object original, Transform parent) => Engine.Clone(original, parent, false, false, default, default);
-    public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Engine.Clone(original, parent, instantiateInWorldSpace, false, default, default);
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, null, true, true, position, rotation);
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Engine.Clone(original, parent, true, true, position, rotation);
-    public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-    public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-    public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
-    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
+    public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original);
 
-    public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-    public static Object FindObjectOfType(Type type) { var l = Engine.FindObjects(type, true); return l.Count > 0 ? l[0] : null; }
-    public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects(typeof(T), false).ConvertAll(o => (T)o).ToArray();
-    public static Object[] FindObjectsOfType(Type type) => Engine.FindObjects(type, false).ToArray();
+    public static T FindObjectOfType<T>() where T : Object => (T)Engine.FindObject(typeof(T));
 }
-
-public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
 [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }

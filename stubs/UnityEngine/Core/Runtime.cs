@@ -81,13 +81,7 @@ public enum RuntimePlatform
     LinuxEditor = 16, WebGLPlayer = 17, WSAPlayerX86 = 18, WSAPlayerX64 = 19, WSAPlayerARM = 20, tvOS = 31
 }
 
-public enum SystemLanguage
-{
-    Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-    Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-    Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-    Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
-}
+public enum SystemLanguage { Chinese, English, ChineseSimplified, ChineseTraditional }
 
 public static class Application
 {
@@ -154,8 +148,6 @@ public class YieldInstruction { }
 public sealed class Coroutine : YieldInstruction
 {
     internal MonoBehaviour m_Owner;
-    internal IEnumerator m_Root;
-    internal string m_Method;
     internal readonly List<IEnumerator> m_Stack = new List<IEnumerator>();
     internal bool m_Done, m_Eof;
     internal object m_Wait;

@@ -91,18 +91,17 @@ public class Transform : Component, IEnumerable
         }
         return t;
     }
-    public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-    public void SetSiblingIndex(int index)
+    public void SetAsLastSibling()
     {
         if (m_Parent != null)
-            Move(m_Parent.m_Children, this, index);
+            Move(m_Parent.m_Children, this);
         else if (m_GO.m_SceneRoot)
-            Move(Engine.s_Roots, m_GO, index);
+            Move(Engine.s_Roots, m_GO);
     }
-    static void Move<T>(List<T> l, T item, int index)
+    static void Move<T>(List<T> l, T item)
     {
         l.Remove(item);
-        l.Insert(System.Math.Clamp(index, 0, l.Count), item);
+        l.Add(item);
     }
 
     public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
@@ -121,9 +120,6 @@ public class Transform : Component, IEnumerable
     }
     public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
     public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
-    public Vector3 up => rotation * Vector3.up;
-    public Vector3 right => rotation * Vector3.right;
-    public Vector3 forward => rotation * Vector3.forward;
 
     public Vector3 TransformPoint(Vector3 p)
     {
@@ -138,16 +134,8 @@ public class Transform : Component, IEnumerable
         return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
     }
 
-    public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) => Rotate(Quaternion.Euler(eulers), relativeTo);
-    public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-    public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) => Rotate(Quaternion.AngleAxis(angle, axis), relativeTo);
-    void Rotate(Quaternion q, Space relativeTo)
-    {
-        if (relativeTo == Space.Self)
-            m_LocalRotation = m_LocalRotation * q;
-        else
-            rotation = q * rotation;
-    }
+    public void Rotate(Vector3 eulers) => m_LocalRotation *= Quaternion.Euler(eulers);
+    public void Rotate(Vector3 axis, float angle) => m_LocalRotation *= Quaternion.AngleAxis(angle, axis);
 }
 
 // A plain rectangle: rect is sizeDelta around the pivot.

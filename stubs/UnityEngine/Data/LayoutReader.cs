@@ -31,15 +31,10 @@ namespace UnityEngine
 
         public static List<GameObject> BuildScene(string sceneName)
         {
-            string file = Path.Combine(Headless.Engine.ProjectRoot, "Assets", "Scenes", sceneName + ".layout");
-            if (!File.Exists(file))
-                throw new FileNotFoundException("Scene '" + sceneName + "' not found: " + file);
-            return Build(file, false, null);
+            return Build(Path.Combine(Headless.Engine.ProjectRoot, "Assets", "Scenes", sceneName + ".layout"), false, null);
         }
 
-        public static GameObject BuildPrefab(string resourcePath) { return BuildPrefab(resourcePath, true); }
-
-        static GameObject BuildPrefab(string path, bool asset)
+        public static GameObject BuildPrefab(string path, bool asset)
         {
             string file = Resources.FilePath(path + ".layout");
             if (file == null)

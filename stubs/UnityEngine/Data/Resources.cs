@@ -48,7 +48,7 @@ namespace UnityEngine
             {
                 GameObject go;
                 if ((!prefabs.TryGetValue(path, out go) || go == null) && FilePath(path + ".layout") != null)
-                    go = LayoutReader.BuildPrefab(path);
+                    go = LayoutReader.BuildPrefab(path, true);
                 if (go != null)
                     return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : go;
             }

@@ -19,7 +19,7 @@ namespace UnityEngine.Events
             public string method, argument;
         }
 
-        List<Call> persistent = new List<Call>();
+        readonly List<Call> persistent = new List<Call>();
         readonly List<Delegate> runtime = new List<Delegate>();
 
         public void AddPersistentListener(Object target, string methodName, string argument)
@@ -32,15 +32,9 @@ namespace UnityEngine.Events
             runtime.Add(d);
         }
 
-        protected void RemoveDelegate(Delegate d)
-        {
-            runtime.Remove(d);
-        }
-
         internal UnityEventBase CloneRemapped(Func<Object, Object> remap)
         {
             var e = (UnityEventBase)Activator.CreateInstance(GetType(), true);
-            e.persistent = new List<Call>();
             foreach (Call c in persistent)
             {
                 e.persistent.Add(new Call { target = remap(c.target), method = c.method, argument = c.argument });
@@ -156,7 +150,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddDelegate(call); }
-        public void RemoveListener(UnityAction call) { RemoveDelegate(call); }
 
         public void Invoke()
         {
@@ -171,7 +164,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { AddDelegate(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveDelegate(call); }
 
         public void Invoke(T0 arg0)
         {
@@ -186,7 +178,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) { AddDelegate(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { RemoveDelegate(call); }
 
         public void Invoke(T0 arg0, T1 arg1)
         {

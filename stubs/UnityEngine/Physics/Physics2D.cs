@@ -7,7 +7,6 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float angularVelocity;
         float lastRotation;
 
         public Vector2 position
@@ -52,11 +51,6 @@ namespace UnityEngine
                 Physics2D.bodyVersion++;
             }
         }
-
-        void OnDestroy()
-        {
-            OnDisable();
-        }
     }
 
     public abstract class Collider2D : Behaviour
@@ -91,11 +85,6 @@ namespace UnityEngine
         void OnDisable()
         {
             Physics2D.Remove(this);
-        }
-
-        void OnDestroy()
-        {
-            OnDisable();
         }
     }
 
@@ -374,10 +363,6 @@ namespace UnityEngine
                 {
                     rb.transform.position += (Vector3)(rb.velocity * dt);
                 }
-                if (rb.angularVelocity != 0)
-                {
-                    rb.rotation = rb.rotation + rb.angularVelocity * dt;
-                }
             }
             Build();
             now.Clear();
@@ -431,11 +416,11 @@ namespace UnityEngine
             {
                 return;
             }
-            self.gameObject.SendMessage("OnTriggerEnter2D", other, SendMessageOptions.DontRequireReceiver);
+            self.gameObject.SendMessage("OnTriggerEnter2D", other);
             Rigidbody2D rb = self.attachedRigidbody;
             if (rb != null && rb.gameObject != self.gameObject && rb.gameObject.activeInHierarchy)
             {
-                rb.gameObject.SendMessage("OnTriggerEnter2D", other, SendMessageOptions.DontRequireReceiver);
+                rb.gameObject.SendMessage("OnTriggerEnter2D", other);
             }
         }
 

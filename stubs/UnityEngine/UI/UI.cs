@@ -15,16 +15,12 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text = "";
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite;
         [SerializeField]
@@ -69,52 +65,15 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ToggleGroup : UIBehaviour
-    {
-        public bool allowSwitchOff;
-    }
-
     public class Toggle : Selectable
     {
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool>
-        {
-        }
-
-        public ToggleGroup group;
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        [SerializeField]
-        bool m_IsOn;
-
-        public bool isOn
-        {
-            get { return m_IsOn; }
-            set
-            {
-                if (m_IsOn == value)
-                {
-                    return;
-                }
-                m_IsOn = value;
-                if (value && group != null)
-                {
-                    foreach (Toggle t in FindObjectsOfType<Toggle>())
-                    {
-                        if (t != this && t.group == group)
-                        {
-                            t.isOn = false;
-                        }
-                    }
-                }
-                onValueChanged.Invoke(value);
-            }
-        }
+        public bool isOn;
 
         public void Press()
         {
-            if (Usable && !(m_IsOn && group != null && !group.allowSwitchOff))
+            if (Usable)
             {
-                isOn = !m_IsOn;
+                isOn = !isOn;
             }
         }
     }
@@ -126,52 +85,21 @@ namespace UnityEngine.UI
         {
         }
 
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
         public SubmitEvent onEndEdit = new SubmitEvent();
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public int characterLimit;
-        public Text textComponent;
         [SerializeField]
         string m_Text = "";
 
         public string text
         {
             get { return m_Text; }
-            set
-            {
-                if (Set(value))
-                {
-                    onValueChanged.Invoke(m_Text);
-                }
-            }
-        }
-
-        bool Set(string value)
-        {
-            value = value ?? "";
-            if (characterLimit > 0 && value.Length > characterLimit)
-            {
-                value = value.Substring(0, characterLimit);
-            }
-            bool changed = value != m_Text;
-            m_Text = value;
-            if (textComponent != null)
-            {
-                textComponent.text = value;
-            }
-            return changed;
+            set { m_Text = value ?? ""; }
         }
 
         public void SubmitText(string value)
         {
             if (Usable)
             {
-                Set(value);
-                onValueChanged.Invoke(m_Text);
+                text = value;
                 onEndEdit.Invoke(m_Text);
             }
         }
@@ -179,48 +107,24 @@ namespace UnityEngine.UI
 
     public class Scrollbar : Selectable
     {
-        [Serializable]
-        public class ScrollEvent : UnityEvent<float>
-        {
-        }
-
-        public float size = 0.2f;
-        public ScrollEvent onValueChanged = new ScrollEvent();
         [SerializeField]
         float m_Value;
 
         public float value
         {
             get { return m_Value; }
-            set
-            {
-                value = Mathf.Clamp01(value);
-                if (value != m_Value)
-                {
-                    m_Value = value;
-                    onValueChanged.Invoke(value);
-                }
-            }
+            set { m_Value = Mathf.Clamp01(value); }
         }
     }
 
     public class ScrollRect : UIBehaviour
     {
-        public RectTransform content;
         public bool vertical = true;
         public Scrollbar horizontalScrollbar;
     }
 
-    public abstract class LayoutGroup : UIBehaviour
-    {
-    }
-
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    public class HorizontalLayoutGroup : UIBehaviour
     {
         public float spacing;
-    }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
     }
 }
