@@ -159,7 +159,8 @@ public static class Program
         return obj;
     }
 
-    // "Component.Method [ARG]": a public method of a component on the object, as layouts wire pointer events and calls.
+    // "Component.Method [ARG]": a public method of a component on the object, as layouts wire pointer events and calls;
+    // further optional parameters take their defaults, and what the method returns is printed.
     static void Call(GameObject obj, string spec)
     {
         string[] parts = (spec ?? "").Split(' ', 2);
@@ -173,15 +174,23 @@ public static class Program
         if (type == null)
             throw new ArgumentException(obj.name + " has no " + typeName);
         string arg = parts.Length > 1 ? parts[1] : null;
-        var method = type.GetMethods(BindingFlags.Public | (component != null ? BindingFlags.Instance : BindingFlags.Static))
-            .Where(m => m.Name == methodName && m.GetParameters().Length == (arg != null || IsEvent(m) ? 1 : 0))
-            .FirstOrDefault();
+        var method = type.GetMethods(BindingFlags.Public | BindingFlags.Static | (component != null ? BindingFlags.Instance : 0))
+            .Where(m => m.Name == methodName && Given(m, arg) <= m.GetParameters().Length && m.GetParameters().Count(p => !p.IsOptional) <= Given(m, arg))
+            .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
         if (method == null)
             throw new ArgumentException(typeName + " has no public " + methodName);
-        var args = method.GetParameters().Select(p => p.ParameterType == typeof(PointerEventData) || p.ParameterType == typeof(BaseEventData)
+        var args = method.GetParameters().Select(p => p.Position >= Given(method, arg) ? p.DefaultValue
+            : p.ParameterType == typeof(PointerEventData) || p.ParameterType == typeof(BaseEventData)
             ? (object)new PointerEventData(null) { pointerEnter = obj }
             : Convert.ChangeType(arg, p.ParameterType, Inv)).ToArray();
-        method.Invoke(component, args);
+        object result = method.Invoke(component, args);
+        if (method.ReturnType != typeof(void))
+            Console.WriteLine(result == null ? "null" : Convert.ToString(result, Inv));
+    }
+
+    static int Given(MethodInfo m, string arg)
+    {
+        return arg != null || IsEvent(m) ? 1 : 0;
     }
 
     static bool IsEvent(MethodInfo m)
@@ -194,7 +203,7 @@ public static class Program
     {
         if (!t.gameObject.activeSelf)
             return;
-        string line = new string(' ', depth * 2) + t.name + Describe(t.gameObject);
+        string line = new string(' ', depth * 2) + Engine.ShownName(t.gameObject) + Describe(t.gameObject);
         Console.WriteLine(line);
         var children = new List<Transform>();
         for (int i = 0; i < t.childCount; i++)
@@ -227,6 +236,7 @@ public static class Program
         var button = obj.GetComponent<Button>();
         var toggle = obj.GetComponent<Toggle>();
         var image = obj.GetComponent<Image>();
+        var sprite = obj.GetComponent<SpriteRenderer>();
         string s = "";
         if (text != null && text.enabled)
             s += " \"" + text.text + "\"";
@@ -240,6 +250,9 @@ public static class Program
             s += " [fill " + image.fillAmount.ToString("0.00", Inv) + "]";
         if (image != null && image.enabled && image.sprite != null)
             s += " [sprite " + image.sprite.name + "]";
+        float alpha = image != null && image.enabled ? image.color.a : sprite != null && sprite.enabled ? sprite.color.a : 1f;
+        if (alpha < 1f)
+            s += " [alpha " + alpha.ToString("0.00", Inv) + "]";
         return s;
     }
 }

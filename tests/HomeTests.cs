@@ -114,7 +114,7 @@ public class HomeTests
     {
         string output = GameRun.Online("wait 1; click Canvas/Rate; pause; resume; wait 0.1; show Canvas; click Canvas/Rate; pause; wait 6; resume; prefs");
         Assert.Contains("OpenURL http://share.game.example/rate", output);
-        Assert.Contains("Toast(Clone)\n    Text \"Rating not finished\"", output);
+        Assert.Matches("Toast\\(Clone\\) \\[alpha 0.\\d\\d\\]\n    Text \"Rating not finished\"", output);
         Assert.Contains("Rate / Succeeded", output);
         Assert.Contains("\"com.example.snake\": 1", output);
     }
@@ -218,7 +218,7 @@ public class HomeTests
         Assert.Contains(Home, hidden);
         Assert.Contains("scene NMGame", hidden);
         Assert.Contains("scene NMGame", GameRun.Run("wait 1; click Canvas/NMPlayer; wait 1; show GameManager", prefs));
-        Assert.Contains("scene Game", GameRun.Run("wait 1; click Canvas/Shop; wait 1; click Canvas/Home; wait 1; click Canvas/Play; wait 1; show GameManager"));
+        Assert.Contains("scene Game", GameRun.Run("wait 1; call GameManager GameManager.LoadTargetScene; click Canvas/Shop; wait 1; click Canvas/Home; wait 1; click Canvas/Play; wait 1; show GameManager"));
     }
 
     [Fact]
@@ -227,7 +227,7 @@ public class HomeTests
         string output = GameRun.Run("wait 1; call GameManager GameManager.ShowToast Hello; wait 0.5; show Canvas; wait 2; show Canvas; click Canvas/Reward; wait 0.1; show Canvas/Coins; wait 3; show Canvas/Coins; "
             + "call Canvas LoadingPanel.StartLoading 2; wait 1; show Canvas; wait 1.5; show Canvas");
         string[] shows = GameRun.Shows(output);
-        Assert.Contains("Toast(Clone)\n    Text \"Hello\"", shows[0]);
+        Assert.Contains("Toast(Clone) [alpha 0.25]\n    Text \"Hello\"", shows[0]);
         Assert.DoesNotContain("Toast", shows[1]);
         Assert.Matches("Coins \"([1-9]|[1-4]\\d)\"", shows[2]);
         Assert.Contains("Coins \"50\"", shows[3]);
@@ -247,9 +247,12 @@ public class HomeTests
     public void GameManagerCallsAndTheButtonsWiredToThem()
     {
         string output = GameRun.Online("wait 1; call GameManager GameManager.OnRewardedFromTaoLu 30; call GameManager GameManager.GotoPromoReward 0; call GameManager GameManager.CanExchange; "
+            + "call GameManager GameManager.GainCoins 10; call GameManager GameManager.ReportScore 12; "
             + "call GameManager GameManager.OpenShareReward; click Canvas/ShareRewardPanel/InnerPanel/Share; "
             + "click Canvas/Activity; click Canvas/ActivityPanel/Exchange; click Canvas/SkinExchangePanel/Share; click Canvas/ShareVirusPiecePanel/InnerPanel/Share; prefs");
-        Assert.Contains("\"PlayerCoins\": 30", output);
+        Assert.Contains("GameManager.CanExchange\nFalse\n", output);
+        Assert.Contains("Social: report 12", output);
+        Assert.Contains("\"PlayerCoins\": 40", output);
         Assert.Contains("OpenURL http://share.game.example/promo/tower", output);
         Assert.Contains("share text \"Play Snake with me! \" http://share.game.example/share/reward?id=device-0001", output);
         Assert.Contains("http://share.game.example/snake_christmas/games?id=device-0001", output);

@@ -16,7 +16,7 @@ public class ShopTests
     {
         string output = GameRun.Run(Shop + "show Canvas/Skins/Titles; click " + Orange + "; click Canvas/Skins/Titles/Level3; show Canvas/Skins; "
             + "call " + Puzzle + " SkinItem.OnDescDown; show Canvas/SkinSkillDesc(Clone); prefs", WithCoins(300));
-        Assert.Contains("Level1 [button]\n    Text \"Rare\"", output);
+        Assert.Contains("Level1 [button] [alpha 0.00]\n    Text \"Rare\"", output);
         Assert.DoesNotContain("\n  Level0\n", GameRun.Shows(output)[1]);
         Assert.Contains("Piece\n          Text \"0/10\"", output);
         Assert.Contains("Text \"Speed up", output);
@@ -37,8 +37,11 @@ public class ShopTests
         Assert.Contains("\"PlayerCoins\": 50", poor);
         Assert.DoesNotContain("\"orange\"", poor);
         Assert.DoesNotContain("\"SkillCannon\"", poor);
-        string owner = GameRun.Run(Shop + "click " + Orange + "; prefs", WithCoins(10, ", \"orange\": 1, \"PlayerSkin\": \"green\""));
-        Assert.Contains("\"PlayerSkin\": \"orange\"", owner);
+        string owner = GameRun.Run(Shop + "show Canvas/Skins/Level0; click Canvas/Skins/Titles/Level1; click Canvas/Skins/Level1/Content/SkinItem(Clone)#2; "
+            + "click Canvas/Skins/Titles/Level0; click Canvas/Skins/Level0/Content/SkinItem(Clone)#2; prefs", WithCoins(1510, ", \"PlayerSkin\": \"green\""));
+        Assert.Contains("SkinItem(Clone)#2 [button]\n      Skin\n        Body1 [sprite blue_body]", owner);
+        Assert.Contains("\"tiger\": 1", owner);
+        Assert.Contains("\"PlayerSkin\": \"blue\"", owner);
         Assert.Contains("\"PlayerCoins\": 10", owner);
     }
 

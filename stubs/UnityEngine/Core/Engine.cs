@@ -52,7 +52,13 @@ public static partial class Engine
     }
 
     public static IEnumerable<GameObject> SceneRoots() => s_Roots.ToArray();
-    public static GameObject FindPath(string path) => Find(path, true);
+    public static GameObject FindPath(string path) => Find(path, true, true);
+    // The host names the Nth of an object's active same-named siblings NAME#N (N from 1 in child order), as its show prints them.
+    public static string ShownName(GameObject go)
+    {
+        var same = (go.m_Transform.m_Parent?.m_Children.ConvertAll(t => t.m_GO) ?? s_Roots).FindAll(g => g.m_Active && g.m_Name == go.m_Name);
+        return same.Count > 1 && go.m_Active ? go.m_Name + "#" + (same.IndexOf(go) + 1) : go.m_Name;
+    }
 
     public static void Wait(float seconds)
     {
@@ -387,34 +393,36 @@ public static partial class Engine
     }
 
     // ---- find ----
-    internal static GameObject Find(string path, bool inactive)
+    internal static GameObject Find(string path, bool inactive, bool numbered = false)
     {
         if (string.IsNullOrEmpty(path))
             return null;
         var parts = path.TrimStart('/').Split('/');
         foreach (var r in s_Roots.ToArray())
-            if (FindIn(r, parts, path[0] == '/', inactive) is GameObject found)
+            if (FindIn(r, parts, path[0] == '/', inactive, numbered) is GameObject found)
                 return found;
         return null;
     }
-    static GameObject FindIn(GameObject go, string[] parts, bool rootOnly, bool inactive)
+    static GameObject FindIn(GameObject go, string[] parts, bool rootOnly, bool inactive, bool numbered)
     {
         if (!inactive && !go.m_Active)
             return null;
-        if (go.m_Name == parts[0])
+        if (Named(go, parts[0], numbered))
         {
             var t = go.m_Transform;
             for (int i = 1; i < parts.Length && t != null; i++)
-                t = t.m_Children.Find(c => c.m_GO.m_Name == parts[i] && (inactive || c.m_GO.m_Active));
+                t = t.m_Children.Find(c => Named(c.m_GO, parts[i], numbered) && (inactive || c.m_GO.m_Active));
             if (t != null)
                 return t.m_GO;
         }
         if (!rootOnly)
             foreach (var c in go.m_Transform.m_Children)
-                if (FindIn(c.m_GO, parts, false, inactive) is GameObject f)
+                if (FindIn(c.m_GO, parts, false, inactive, numbered) is GameObject f)
                     return f;
         return null;
     }
+    static bool Named(GameObject go, string part, bool numbered) =>
+        go.m_Name == part || numbered && part.StartsWith(go.m_Name + "#") && ShownName(go) == part;
 
     internal static Object FindObject(Type type)
     {
@@ -561,12 +569,18 @@ public static partial class Engine
     }
 
     // ---- scenes ----
-    internal static void LoadScene(string name, AsyncOperation op)
+    internal static bool LoadScene(string name, AsyncOperation op)
     {
+        if (!File.Exists(Path.Combine(ProjectRoot, "Assets", "Scenes", name + ".layout")))
+        {
+            Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
+            return false;
+        }
         s_PendingScene = name;
         s_PendingOp = op;
         if (!s_InFrame && op == null)
             LoadNow();
+        return true;
     }
 
     static void LoadNow()
@@ -575,11 +589,6 @@ public static partial class Engine
         var op = s_PendingOp;
         s_PendingScene = null;
         s_PendingOp = null;
-        if (!File.Exists(Path.Combine(ProjectRoot, "Assets", "Scenes", name + ".layout")))
-        {
-            Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
-            return;
-        }
         foreach (var r in s_Roots.ToArray())
             if (!r.m_Keep)
                 DestroyNow(r);

@@ -19,7 +19,6 @@ public static class SceneManager
     public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
     {
         var op = new AsyncOperation();
-        Engine.LoadScene(sceneName, op);
-        return op;
+        return Engine.LoadScene(sceneName, op) ? op : null;
     }
 }
