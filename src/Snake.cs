@@ -44,7 +44,7 @@ public class Snake : MonoBehaviour
             _propBomb = value;
             if (!isPlayer)
             {
-                AddProp(1);
+                AddProp(4);
 
             }
 
@@ -86,7 +86,7 @@ public class Snake : MonoBehaviour
             _propTreatment = value;
             if (!isPlayer)
             {
-                AddProp(5);
+                AddProp(1);
 
             }
 

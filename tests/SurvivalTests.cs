@@ -42,6 +42,17 @@ public class SurvivalTests
     }
 
     [Fact]
+    public void AIPropPickupsGiveTheirProps()
+    {
+        const string viper = "call Snakes/Viper ";
+        string output = Survive(5, "wait 1; " + viper + "NMAIController.UseTreatment; " + viper + "NMAIController.UseTreatment; " + viper + "NMAIController.UseBomb; wait 1.1; "
+            + viper + "Snake.set_propBomb 1; " + viper + "NMAIController.UseTreatment; " + viper + "NMAIController.UseBomb; show Bomb(Clone); "
+            + viper + "Snake.set_propTreatment 1; " + viper + "NMAIController.UseTreatment");
+        Assert.Contains("set_propBomb 1\n> " + viper + "NMAIController.UseTreatment\nFalse\n> " + viper + "NMAIController.UseBomb\nTrue\n", output);
+        Assert.Contains("set_propTreatment 1\n> " + viper + "NMAIController.UseTreatment\nTrue\n", output);
+    }
+
+    [Fact]
     public void BombKillShowsKillAndComboHintsAndCountsTheKill()
     {
         string output = Survive(3, "click OverlayCanvas/Bomb; wait 3.4; show Canvas", Coins);
