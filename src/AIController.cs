@@ -2,8 +2,9 @@
  * AI of the classic match. Every frame it probes ahead of the head: near the border it turns to
  * the world centre, near another snake's body it backs away unless its skill handles it, and
  * evadeTriesLimit evasions within evadeTimeLimit make a defendable (smart) snake defend for
- * defendTimeLimit. Every scanInterval its radar looks for food away from the border and it steers
- * to the best piece, or now and then picks a new heading to roam. The skill hears every step through its hooks.
+ * defendTimeLimit, unless its skill answers the near body. Every scanInterval its radar looks for
+ * food away from the border and it steers to the best piece, or now and then picks a new heading
+ * to roam. The skill hears every step through its hooks.
  */
 using UnityEngine;
 
@@ -106,7 +107,7 @@ public class AIController : SnakeController
             skill.OnEvadeForBorder(reach);
             return true;
         }
-        if (defending)
+        if (defending && (body == null || !skill.OnEvadeForSnake(deltaSnake)))
         {
             skill.OnDefend();
             return true;

@@ -109,8 +109,8 @@ public class NMPlayerSkill : NMSkill
         bool result = GetCount() > 0;
         if (!result)
         {
-            // Payment counts as successful only when UseCoins returns a positive value.
-            result = GameManager.instance.UseCoins(cost) > 0;
+            // UseCoins returns the coins left, or -1 when they are too few.
+            result = GameManager.instance.UseCoins(cost) >= 0;
             if (!result)
             {
                 GameManager.instance.ShowToast(Localization.GetText("NotEnoughCoins"));

@@ -25,6 +25,7 @@ public class HomeTests
         Assert.Contains("Coins \"0\"", output);
         Assert.Matches("Nickname \\[input \"Guest\\d+\"\\]", output);
         Assert.Contains("SignButton [button]\n        Text \"Sign in\"", output);
+        Assert.Matches("FreeCase \\[button\\]\n    TimePanel\n      Timer \"14:\\d\\d\"\n    PopBg\n  RightPanel", output);
         Assert.Contains("\"SkillRush\": 1", output);
         Assert.Contains("\"green\": 1", output);
     }

@@ -26,6 +26,14 @@ public class MatchTests
     }
 
     [Fact]
+    public void SneakAISneaksPastNearBodies()
+    {
+        string watch = string.Concat(Enumerable.Repeat("wait 0.25; show Snakes; ", 16));
+        string output = Play(1, string.Concat(new[] { "1 0", "0 1", "-1 0", "0 -1" }.Select(a => "axis " + a + "; " + watch)));
+        Assert.Contains("Head(Clone) [alpha 0.50]", output);
+    }
+
+    [Fact]
     public void BorderHitEndsTheGameWithoutAKiller()
     {
         string output = Play(1, "axis 0 1; wait 6; show Canvas/GameOverPanel; prefs");

@@ -28,7 +28,7 @@ public class SurvivalTests
     public void SurvivalMatchCountsSurvivorsSellsPropsAndWarnsOfThePoison()
     {
         string output = Survive(5, "show Canvas; click OverlayCanvas/Treatment; click OverlayCanvas/Magnet; click OverlayCanvas/Invincible; wait 0.5; show OverlayCanvas/Magnet; "
-            + "click OverlayCanvas/Magnet; wait 5; show OverlayCanvas/Magnet; wait 11.5; show Canvas/PoisonHint; prefs", Coins);
+            + "click OverlayCanvas/Magnet; wait 5; show OverlayCanvas/Magnet; wait 11.5; show Canvas/PoisonHint; prefs", "\"PlayerCoins\": 70, \"PlayerCoins_update\": 1");
         string[] shows = GameRun.Shows(output);
         Assert.Contains("Survival \"9\"", shows[0]);
         Assert.Contains("Tips \"Tip：", shows[0]);
@@ -38,7 +38,7 @@ public class SurvivalTests
         Assert.Contains("CD [fill", shows[1]);
         Assert.Contains("Coin\n", shows[2]);
         Assert.Contains("Text \"The poison spreads in 2 s\"", shows[3]);
-        Assert.Contains("\"PlayerCoins\": 130", output);
+        Assert.Contains("\"PlayerCoins\": 0", output);
     }
 
     [Fact]
