@@ -90,6 +90,7 @@ public class ExchangePanel : Panel
                             if (skinDatas[index] != null && skinDatas[index].Count > 0)
                             {
                                 tragetData = skinDatas[index][Random.Range(0, skinDatas[index].Count)];
+                                skinDatas[index].Remove(tragetData);
                             }
                             else 
                             {

@@ -1555,7 +1555,7 @@ public class GameManager : MonoBehaviour, IStoreListener
         ShowToast(Localization.GetText("RateFailed"));
 
         if (onRateFailed != null)
-            DoCheckAds();
+            onRateFailed();
     }
 
     public string promoId

@@ -16,7 +16,7 @@ public class NMBorderCollider : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if (transform.childCount <= maxCount) {
+		if (transform.childCount < maxCount) {
 			Transform collider = Instantiate(prefab);
 			collider.name = prefab.name + "_" + transform.childCount;
 			collider.SetParent(transform, false);

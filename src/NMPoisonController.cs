@@ -137,7 +137,7 @@ public class NMPoisonController : MonoBehaviour
     public float DistanceSafe(Vector2 position)
     {
         // Example: with a scale of 40, a point 5 from the centre is 15 from the edge.
-        return IsInPoison(position)?0:Vector2.Distance(position,transform.position) - transform.localScale.x/2;
+        return IsInPoison(position)?0:transform.localScale.x/2 - Vector2.Distance(position,transform.position);
     }
 
     public bool HasSafe()

@@ -32,7 +32,7 @@ public class Panel : MonoBehaviour, IPointerDownHandler
 
         var target = parent.transform.Find(name);
 
-        return target == null ? false : true;
+        return target == null ? false : target.gameObject.activeSelf;
     }
 
     /// <summary>

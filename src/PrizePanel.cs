@@ -115,7 +115,7 @@ public class PrizePanel : Panel {
 		
 		for (int i = 0; i < prizeItemDatas.Count; i++) {
 			var temp = prizeItemDatas[i];
-			int randomIndex = UnityEngine.Random.Range(0, prizeItemDatas.Count);
+			int randomIndex = UnityEngine.Random.Range(i, prizeItemDatas.Count);
 			prizeItemDatas[i] = prizeItemDatas[randomIndex];
 			prizeItemDatas[randomIndex] = temp;
 		}
@@ -183,7 +183,7 @@ public class PrizePanel : Panel {
 		if (tragetData == null) {
 		    var rate = UnityEngine.Random.Range(0f, 1f);
 		    var temp = 0f;
-		    var coin = 0;
+		    var coin = coinPrizes[3].value;
 		    for (int i = 0; i < 4; i++) {
 		        // Only the first four coinPrizes are weighed. Matching by value works because the
 		        // PrizeItemData setter already wrote the randomized value back into the same

@@ -24,7 +24,7 @@ public class ReliveTime : MonoBehaviour
             {
                 tween.Stop();
             }
-            else if (Mathf.Abs(tween.time * time - (currentTime - 1)) < 0.01f)
+            else if (tween.time * time - (currentTime - 1) < 0.01f)
             {
                 --currentTime;
                 timeText.text = currentTime + "";

@@ -739,6 +739,7 @@ public class Snake : MonoBehaviour
         }
         while (curBody != this.recyledBody)
         {
+            curBody.gameObject.SetActive(true);
             curBody.transform.position = this.head.transform.position;
             curBody = curBody.nextBody;
         }
@@ -844,6 +845,7 @@ public class Snake : MonoBehaviour
             else if (Time.time - killTime > GameManager.instance.comboInterval)
             {
                 combo = 1;
+                NMBaseController.GetInstance().ShowComboHint(combo);
             }
             else
             {
@@ -969,7 +971,7 @@ public class Snake : MonoBehaviour
         while (n > 1)
         {
             n--;
-            int k = UnityEngine.Random.Range(0, array.Length);
+            int k = UnityEngine.Random.Range(0, n + 1);
             int value = array[k];
             array[k] = array[n];
             array[n] = value;

@@ -97,6 +97,17 @@ public class MatchTests
     }
 
     [Fact]
+    public void IPhoneRatePromptLeftTooSoonIsCancelledThenGameOverShows()
+    {
+        const string die = "axis 0 1; wait 9; ";
+        string output = GameRun.Online("wait 1; click Canvas/Play; " + die + "click Canvas/GameOverPanel/Replay; " + die + "click Canvas/GameOverPanel/Replay; " + die
+            + "click Canvas/RateForRewardPanel/InnerPanel/Rate; pause; resume; wait 1; show Canvas", null, GameRun.Prefs(Ended), "--seed 1 --platform IPhonePlayer");
+        string failed = output.Substring(output.IndexOf("Rate / Failed"));
+        Assert.Contains("Click / Cancel", failed);
+        Assert.Contains("\n  GameOverPanel", failed);
+    }
+
+    [Fact]
     public void SkinPickerUnlocksWithCoinsAndReplaysInIt()
     {
         const string picker = "axis 0 1; wait 6; scroll Canvas/GameOverPanel/SkinPanel/Scrollbar 0.3; wait 0.5; show Canvas/GameOverPanel/Unlock; click Canvas/GameOverPanel/Unlock; ";

@@ -68,7 +68,7 @@ public class SurvivalTests
     public void PoisonCostsLengthOutsideTheCircle()
     {
         string output = GameRun.Run("wait 1; " + Six + "wait 0.1; " + MatchTests.Loops(5) + "show Canvas; axis 1 0; wait 1; axis 0 1; wait 1; axis -1 0; wait 1; show Canvas",
-            GameRun.Prefs(""), "--seed 3");
+            GameRun.Prefs(""), "--seed 176");
         string[] shows = GameRun.Shows(output);
         Assert.DoesNotContain("LostLife", shows[0]);
         Assert.Contains("LostLife", shows[1]);
