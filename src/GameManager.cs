@@ -553,7 +553,6 @@ public class GameManager : MonoBehaviour, IStoreListener
         if (saveSkinConfigs && (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.OSXEditor))
         {
             SkinConfigs container = new SkinConfigs();
-            skinConfigs = new SkinConfig[1];
             container.skinConfigs = skinConfigs;
 
             string configsString = JsonUtility.ToJson(container, true);
