@@ -68,7 +68,7 @@ public class Body : MonoBehaviour {
 		}
 	}
 	public static Body Create(Sprite sprite) {
-		var clone = Instantiate(GameManager.instance.bodyPrefab) as GameObject;
+		var clone = Instantiate(GameManager.instance.bodyPrefab);
 		var body = clone.GetComponent<Body>();
 		body.sprite = sprite;
 		

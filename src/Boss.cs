@@ -10,7 +10,7 @@ public class Boss : Snake
 {
     public static Boss Create(Transform parent, Skin skin, Vector2 position)
     {
-        GameObject obj = (GameObject)Instantiate(GameManager.instance.bossPrefab);
+        GameObject obj = Instantiate(GameManager.instance.bossPrefab);
         obj.name = GameController.GetInstance().bossName;
         obj.layer = LayerMask.NameToLayer(GameController.GetInstance().bossLayer);
         obj.transform.parent = parent;
@@ -75,7 +75,7 @@ public class Boss : Snake
         if (NMBaseController.GetInstance() is GameController)
         {
             GameController.GetInstance().UpdateBossBlood();
-            var obj = (GameObject)Instantiate(GameController.GetInstance().bossFoods);
+            var obj = Instantiate(GameController.GetInstance().bossFoods);
             obj.transform.position = position;
         }
         if (blood <= 0)

@@ -27,7 +27,7 @@ public class BossDirection : MonoBehaviour
         height -= innerPadding;
         // angle1 is the corner angle of the padded half screen. Width 400 and height 300 give
         // about 36.87 degrees, which makes angle2 about 143.13.
-        angle1 = (float)(Mathf.Rad2Deg * Mathf.Atan(height / width));
+        angle1 = Mathf.Rad2Deg * Mathf.Atan(height / width);
         angle2 = 180 - angle1;
     }
 

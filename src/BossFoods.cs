@@ -15,7 +15,7 @@ public class BossFoods : MonoBehaviour
         angle = 360f / count;
         for(int i = 0;i<count;i++)
         {
-            var obj = (GameObject)Instantiate(foodObj);
+            var obj = Instantiate(foodObj);
             obj.transform.SetParent(transform);
             obj.transform.localEulerAngles = new Vector3(0, 0, i * angle);
         }

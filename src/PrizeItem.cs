@@ -83,7 +83,7 @@ public class PrizeItem : MonoBehaviour {
 	
 	
 	public static PrizeItem Create(Transform parent, int index, PrizeItemData data) {
-		var clone = Instantiate(PrizePanel.GetInstance().prizeItem) as GameObject;
+		var clone = Instantiate(PrizePanel.GetInstance().prizeItem);
 		var prizeItem = clone.GetComponent<PrizeItem>();
 		prizeItem.transform.SetParent(parent, false);
 		// The index setter reads width, so it depends on Awake having cached rectTransform;

@@ -7,7 +7,7 @@ public class SettingButton : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        GetComponent<UnityEngine.UI.Button>().onClick.AddListener((UnityEngine.Events.UnityAction)delegate
+        GetComponent<UnityEngine.UI.Button>().onClick.AddListener(delegate
         {
             Panel.Open("SettingPanel");
         }

@@ -5,7 +5,7 @@ public class ShareButton : MonoBehaviour {
 
 // Use this for initialization
 void Start () {
-		GetComponent<UnityEngine.UI.Button>().onClick.AddListener((UnityEngine.Events.UnityAction)delegate() {
+		GetComponent<UnityEngine.UI.Button>().onClick.AddListener(delegate() {
             EzAnalytics.LogEvent("Home", "Share", string.Empty, 0);
             GameManager.instance.ShareApp();
         });
