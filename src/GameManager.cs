@@ -1619,10 +1619,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
     public void CheckPromoReward()
     {
-        var index = 0;
-
-
-        for (index = 0; index < EzRemoteConfig.promoIds.Length; index++)
+        for (var index = 0; index < EzRemoteConfig.promoIds.Length; index++)
         {
             var targetId = EzRemoteConfig.promoIds[index];
 

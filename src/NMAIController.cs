@@ -115,7 +115,6 @@ public class NMAIController : SnakeController {
 			return false;
 		}
 		count = Mathf.Min(count, blockC2Ds.Length);
-		GameObject block;
 		float deltaBorder = float.MaxValue;
 		float deltaSnake = float.MaxValue;
 		GameObject border = null;
@@ -143,19 +142,15 @@ public class NMAIController : SnakeController {
 
 		if (null != border && null != snakeBlock) {
 			if (this.snake.IsSneaking() || deltaBorder < deltaSnake) {
-				block = border;
 				EvadeForBorder();
 			} else if (!skill.OnEvadeForSnake(deltaSnake)) {
-				block = snakeBlock;
-				return EvadeForSnake(block.GetComponent<Body>());
+				return EvadeForSnake(snakeBlock.GetComponent<Body>());
 			}
 		} else if (null != border) {
-			block = border;
 			EvadeForBorder();
 			skill.OnEvadeForBorder(deltaBorder);
 		} else if (null != snakeBlock && !this.snake.IsSneaking() && !skill.OnEvadeForSnake(deltaSnake)) {
-			block = snakeBlock;
-			return EvadeForSnake(block.GetComponent<Body>());
+			return EvadeForSnake(snakeBlock.GetComponent<Body>());
 		}
 		Decision();
 		return true;
@@ -192,14 +187,8 @@ public class NMAIController : SnakeController {
 			skill.OnDefend();
 			return false;
 		}
-		bool foward = false;
 		if (body.snake.isPlayer) {
-			foward = true;
-		}
-
-		if (foward) {
 			float angle = snake.AngleTo(body);
-			float bodyAngle = (0 == body.index) ? 90f : 0f;
 			float deltaAngle = 0f;
 			if (angle > 0 && angle <= 90) {
 				deltaAngle = 90f;

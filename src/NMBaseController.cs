@@ -144,7 +144,7 @@ public class NMBaseController : MonoBehaviour {
 
 	protected virtual Snake CreatePlayer() {
 		Skin skin = GameManager.instance.playerSkin;
-		return Snake.Create(snakeParent, playerName, skin, "SkillRush", GameManager.instance.NMRandomPosition(0f, -1f, 0f, 0f), true, true);
+		return Snake.Create(snakeParent, playerName, skin, "SkillRush", GameManager.instance.NMRandomPosition(), true, true);
 	}
 
 	protected virtual void Update() {
@@ -200,7 +200,7 @@ public class NMBaseController : MonoBehaviour {
 
 	public void GenerateFood() {
 		if (foodCount < maxFoodCount) {
-			CreateFood(GameManager.instance.NMRandomPosition(0f, -1f, 0f, 0f), GameManager.instance.RandomFoodScale(), GameManager.instance.RandomFoodColor());
+			CreateFood(GameManager.instance.NMRandomPosition(), GameManager.instance.RandomFoodScale(), GameManager.instance.RandomFoodColor());
 			foodCount++;
 		}
 	}
@@ -217,8 +217,7 @@ public class NMBaseController : MonoBehaviour {
 	}
 
 	protected virtual Snake CreateSnake(string name, Skin skin, Vector2 position) {
-		string snakeAI = "SkillRush";
-		return Snake.Create(snakeParent, name, skin, snakeAI, position, true, false);
+		return Snake.Create(snakeParent, name, skin, "SkillRush", position, true, false);
 	}
 
 	public virtual void GenerateSnake() {
@@ -327,7 +326,7 @@ public class NMBaseController : MonoBehaviour {
 	}
 
 	public virtual bool FindBornPoint(out Vector2 position) {
-		position = GameManager.instance.NMRandomPosition(0f, -1f, 0f, 0f);
+		position = GameManager.instance.NMRandomPosition();
 		return null == FindBlock(position, GameManager.instance.bornDistance);
 	}
 
