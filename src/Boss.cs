@@ -30,9 +30,9 @@ public class Boss : Snake
     protected override void InitData()
     {
         length = GameManager.instance.bossInitLength;
-        // skillType is a bit mask, and the extra length is added only when the IncreaseLength bit
-        // is set.
-        if ((skin.skillType & (int)SkillType.IncreaseLength) > 0)
+        // skillType is a bit mask, and the extra length is added only when the MAXLENGTH bit is
+        // set.
+        if ((skin.skillType & (int)SkillType.MAXLENGTH) > 0)
         {
             length += GameManager.instance.skinSkillLength;
         }

@@ -10,7 +10,7 @@ public class NMSkillTreatment : NMPlayerSkill
     public int treatmentValue = 10;
     public override void OnSkill()
     {
-        snake.length += 10;
+        snake.length += treatmentValue;
         NMGameController.GetInstance().CreateTreatment(snake.head.gameObject);
         if (isPlayer)
         {

@@ -1,6 +1,6 @@
 /*
  * Skin skill bits, read from a skin's skillType mask. SkinSkillDesc shows bit 1, 2, 4 and 8 as
- * SkinSkill0..3; IncreaseLength is the Boss's name for the extra-length bit.
+ * SkinSkill0..3.
  */
 [System.Flags]
 public enum SkillType
@@ -8,6 +8,5 @@ public enum SkillType
     SPEED = 1,
     EAT_FAST = 2,
     BODY_CONSUME = 4,
-    MAXLENGTH = 8,
-    IncreaseLength = MAXLENGTH
+    MAXLENGTH = 8
 }

@@ -55,7 +55,7 @@ public class Skin
 
     public bool IsRandom()
     {
-        return name == "random";
+        return name == GameManager.RANDOM_SKIN;
     }
 
     public Sprite GetBodySprite(int index, int count)

@@ -36,25 +36,25 @@ public class SkinSkillDesc : MonoBehaviour {
             bgImage.color = GameManager.instance.skinLevelColors[_skin.level];
             text.color = GameManager.instance.skinLevelLabelColors[_skin.level];
             string s = string.Empty;
-            if ((skin.skillType & 1) > 0) {
+            if ((skin.skillType & (int)SkillType.SPEED) > 0) {
                 if (!string.IsNullOrEmpty(s)) {
                     s += "\n";
                 }
                 s += Localization.GetText("SkinSkill0");
             }
-            if ((skin.skillType & 2) > 0) {
+            if ((skin.skillType & (int)SkillType.EAT_FAST) > 0) {
                 if (!string.IsNullOrEmpty(s)) {
                     s += "\n";
                 }
                 s += Localization.GetText("SkinSkill1");
             }
-            if ((skin.skillType & 4) > 0) {
+            if ((skin.skillType & (int)SkillType.BODY_CONSUME) > 0) {
                 if (!string.IsNullOrEmpty(s)) {
                     s += "\n";
                 }
                 s += Localization.GetText("SkinSkill2");
             }
-            if ((skin.skillType & 8) > 0) {
+            if ((skin.skillType & (int)SkillType.MAXLENGTH) > 0) {
                 if (!string.IsNullOrEmpty(s)) {
                     s += "\n";
                 }
