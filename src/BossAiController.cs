@@ -168,20 +168,20 @@ public class BossAiController : SnakeController
             {
                 // The same value for every border collider: a radius of 50 with the boss 48.8 from
                 // the origin gives 1.2.
-                float disTemp = DistanceOfBorder();
-                if (disTemp < minDistanceOfBorder)
+                float distance = DistanceOfBorder();
+                if (distance < minDistanceOfBorder)
                 {
                     minGODistanceOfBorder = blockC2D.gameObject;
-                    minDistanceOfBorder = disTemp;
+                    minDistanceOfBorder = distance;
                 }
             }
             else
             {
-                float disTemp = DistanceOfSnake(blockC2D.transform);
-                if (disTemp < minDistanceOfSnake)
+                float distance = DistanceOfSnake(blockC2D.transform);
+                if (distance < minDistanceOfSnake)
                 {
                     minGODistanceOfSnake = blockC2D.gameObject;
-                    minDistanceOfSnake = disTemp;
+                    minDistanceOfSnake = distance;
                 }
             }
         }

@@ -331,21 +331,21 @@ public class GameController : NMBaseController
 	}
 
 	public void CreatePuzzle (string skinName, Vector2 position) {
-		var i = Instantiate(puzzleObj);
-		i.transform.SetParent(puzzleParent);
-		i.transform.position = position;
-		i.name = puzzleObj.name;
-		i.skinName = skinName;
-		i.owner = player;
+		var puzzle = Instantiate(puzzleObj);
+		puzzle.transform.SetParent(puzzleParent);
+		puzzle.transform.position = position;
+		puzzle.name = puzzleObj.name;
+		puzzle.skinName = skinName;
+		puzzle.owner = player;
 	}
 
 	public void PickupPuzzle (string name) {
 		if (!puzzleDictionary.ContainsKey(name)) {
-			var i = Instantiate(puzzleItemObj);
-			i.transform.SetParent(puzzleItemParent, false);
-			i.imageSprite = GameManager.instance.skinSprites[name + "_puzzle"];
-			i.count = 1;
-			puzzleDictionary.Add(name, i);
+			var item = Instantiate(puzzleItemObj);
+			item.transform.SetParent(puzzleItemParent, false);
+			item.imageSprite = GameManager.instance.skinSprites[name + "_puzzle"];
+			item.count = 1;
+			puzzleDictionary.Add(name, item);
 		} else {
 			puzzleDictionary[name].count++;
 		}

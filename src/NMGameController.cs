@@ -94,9 +94,9 @@ public class NMGameController : NMBaseController
 
     public void CreateBoom(Snake snake)
     {
-        NMBoom obj = Instantiate(boomObj).GetComponent<NMBoom>();
-        obj.transform.position = snake.position;
-        obj.owner = snake;
+        NMBoom boom = Instantiate(boomObj).GetComponent<NMBoom>();
+        boom.transform.position = snake.position;
+        boom.owner = snake;
     }
 
     public void CreateTreatment(GameObject head)
@@ -140,10 +140,10 @@ public class NMGameController : NMBaseController
         panel.rank = snakeAlive;
     }
 
-    public void ShowKillHint(string name1,string name2)
+    public void ShowKillHint(string killerName,string killedName)
     {
         killHint.gameObject.SetActive(true);
-        killHint.SetText(name1, name2);
+        killHint.SetText(killerName, killedName);
     }
 
     public class LengthComparer : SnakeComparer

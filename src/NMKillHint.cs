@@ -31,9 +31,9 @@ public class NMKillHint : MonoBehaviour {
 		
 	}
 
-    public void SetText(string name1,string name2)
+    public void SetText(string killerName,string killedName)
     {
-        text.text = string.Format(Localization.GetText("KillHint"), name1, name2);
+        text.text = string.Format(Localization.GetText("KillHint"), killerName, killedName);
     }
 
     public void Hint()

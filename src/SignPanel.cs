@@ -107,19 +107,19 @@ public class SignPanel : Panel
             prizeItemDatas[6] = new PrizeItemData(PrizeItemData.PrizeType.Skin, GameManager.instance.skins[signSkinNames[1]]);
         }
 
-        int i2 = 0;
-        for (; i2 < GameManager.instance.continuousSignCount; ++i2)
+        int day = 0;
+        for (; day < GameManager.instance.continuousSignCount; ++day)
         {
-            dayBgs[i2].color = itemBgColors[1];
-            dayTitleBgs[i2].color = itemTitleBgColors[1];
-            daySigneds[i2].gameObject.SetActive(true);
+            dayBgs[day].color = itemBgColors[1];
+            dayTitleBgs[day].color = itemTitleBgColors[1];
+            daySigneds[day].gameObject.SetActive(true);
         }
 
-        for (; i2 < 7; ++i2)
+        for (; day < 7; ++day)
         {
-            dayBgs[i2].color = itemBgColors[0];
-            dayTitleBgs[i2].color = itemTitleBgColors[0];
-            daySigneds[i2].gameObject.SetActive(false);
+            dayBgs[day].color = itemBgColors[0];
+            dayTitleBgs[day].color = itemTitleBgColors[0];
+            daySigneds[day].gameObject.SetActive(false);
         }
     }
 

@@ -554,10 +554,10 @@ public class Snake : MonoBehaviour
                 }
                 else
                 {
-                    int sg = Mathf.FloorToInt(this.score * GameManager.instance.scoreGainCoinsRatio);
-                    if (sg > scoreGain)
+                    int gain = Mathf.FloorToInt(this.score * GameManager.instance.scoreGainCoinsRatio);
+                    if (gain > scoreGain)
                     {
-                        this.scoreGain = sg;
+                        this.scoreGain = gain;
                     }
                 }
                
@@ -611,12 +611,12 @@ public class Snake : MonoBehaviour
 
     public bool IsRushing()
     {
-        float moveSpeed = GameManager.instance.moveSpeed;
+        float normalSpeed = GameManager.instance.moveSpeed;
         if ((skin.skillType & (byte)SkillType.SPEED) > 0)
         {
-            moveSpeed *= GameManager.instance.skinSkillSpeed;
+            normalSpeed *= GameManager.instance.skinSkillSpeed;
         }
-        return this.moveSpeed > moveSpeed;
+        return this.moveSpeed > normalSpeed;
     }
 
     public void StartRush()
@@ -852,10 +852,10 @@ public class Snake : MonoBehaviour
                 NMBaseController.GetInstance().ShowComboHint(++combo);
             }
             killTime = Time.time;
-            int kg = Mathf.FloorToInt(this.kills * GameManager.instance.killsGainCoinsRatio);
-            if (kg > this.killsGain)
+            int gain = Mathf.FloorToInt(this.kills * GameManager.instance.killsGainCoinsRatio);
+            if (gain > this.killsGain)
             {
-                this.killsGain = kg;
+                this.killsGain = gain;
             }
             NMBaseController.GetInstance().ShowKillsHint(other.name, Color.gray);
         }
