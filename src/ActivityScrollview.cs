@@ -14,7 +14,7 @@ public class ActivityScrollview : MonoBehaviour
     public Text titleText2;
     public Scrollbar scrollbar;
 
-    bool draging;
+    bool dragging;
     int scrollbarValue;
 
     public float alpha = 0.5f;
@@ -30,12 +30,12 @@ public class ActivityScrollview : MonoBehaviour
 
     public void OnDragStart()
     {
-        draging = true;
+        dragging = true;
     }
 
     public void OnDragEnd()
     {
-        draging = false;
+        dragging = false;
 
         // A drag counts only past 0.1 of the bar. On page 0, releasing at 0.15 selects page 1,
         // while releasing at 0.08 snaps back to 0.

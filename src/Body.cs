@@ -122,19 +122,19 @@ public class Body : MonoBehaviour {
 	
 	protected bool isMagneting = false;
 	
-	protected bool isInvincibleing = false;
+	protected bool isInvincible = false;
 	public virtual void StartInvincible() {
 		// The flag makes repeated calls do nothing, so StopInvincible puts the snake's layer back
 		// only once.
-		if (!isInvincibleing) {
-			isInvincibleing = true;
+		if (!isInvincible) {
+			isInvincible = true;
 			gameObject.layer = NMBaseController.GetInstance().sneakLayer;
 		}
 	}
 	
 	public virtual void StopInvincible() {
-		if (isInvincibleing) {
-			isInvincibleing = false;
+		if (isInvincible) {
+			isInvincible = false;
 			gameObject.layer = snake.gameObject.layer;
 		}
 	}

@@ -22,7 +22,7 @@ public class ExchangePanel : Panel
     private GameObject loading;
     private Button pasteButton;
 
-    private Transform endPannel;
+    private Transform endPanel;
     private Transform endSkin;
 	private Image endSkinHead;
     private Transform endCoin;
@@ -32,7 +32,7 @@ public class ExchangePanel : Panel
     private string code;
     private List<PrizeItemData>[] skinDatas = new List<PrizeItemData>[4];
 
-    PrizeItemData tragetData;
+    PrizeItemData targetData;
 
     private static string checkCodeUrl
     {
@@ -81,7 +81,7 @@ public class ExchangePanel : Panel
                     if (result.code == 0)
                     {
                         loading.SetActive(false);
-                        tragetData = null;
+                        targetData = null;
 
                         if (result.type > 0 && result.type < 5)
                         {
@@ -89,12 +89,12 @@ public class ExchangePanel : Panel
 
                             if (skinDatas[index] != null && skinDatas[index].Count > 0)
                             {
-                                tragetData = skinDatas[index][Random.Range(0, skinDatas[index].Count)];
-                                skinDatas[index].Remove(tragetData);
+                                targetData = skinDatas[index][Random.Range(0, skinDatas[index].Count)];
+                                skinDatas[index].Remove(targetData);
                             }
                             else 
                             {
-                                tragetData = new PrizeItemData(PrizeItemData.PrizeType.Coin, coinPrizes[index]);
+                                targetData = new PrizeItemData(PrizeItemData.PrizeType.Coin, coinPrizes[index]);
                             }
                         }
                         else if (result.type == -1)
@@ -103,25 +103,25 @@ public class ExchangePanel : Panel
 
                             if (!GameManager.instance.IsSkinUnlocked(skin.name)) 
                             {
-                                tragetData = new PrizeItemData(PrizeItemData.PrizeType.Skin, skin);
+                                targetData = new PrizeItemData(PrizeItemData.PrizeType.Skin, skin);
                             }
                             else
                             {
-                                tragetData = new PrizeItemData(PrizeItemData.PrizeType.Coin, coinPrizes[skin.level]);
+                                targetData = new PrizeItemData(PrizeItemData.PrizeType.Coin, coinPrizes[skin.level]);
                             }
                         }
                         else if (result.type >= 100)
                         {
                             PrizeCoinItem prize = coinPrizes[coinPrizes.Length - 1]; 
                             prize.value = result.type;
-                            tragetData = new PrizeItemData(PrizeItemData.PrizeType.Coin, prize);
+                            targetData = new PrizeItemData(PrizeItemData.PrizeType.Coin, prize);
                         }
                         else
                         {
                             Toast.ShowMessage(Localization.GetText("CodeErrorHint"));
                         }
 
-                        if (tragetData != null)
+                        if (targetData != null)
                         {
                             OnPrizeComplete();
                         }
@@ -166,7 +166,7 @@ public class ExchangePanel : Panel
 
     void InitEndPanel()
     {
-        endPannel = transform.Find("EndPanel");
+        endPanel = transform.Find("EndPanel");
         endSkin = transform.Find("EndPanel/Skin");
         endCoin = transform.Find("EndPanel/Coin");
         endCoinText = transform.Find("EndPanel/Coin/Desc").GetComponent<Text>();
@@ -182,32 +182,32 @@ public class ExchangePanel : Panel
 
     public void OnPrizeComplete()
     {
-        endPannel.gameObject.SetActive(true);
+        endPanel.gameObject.SetActive(true);
 
 		EzAnalytics.LogEvent ("ExchangeResult", code);
 
-        if (tragetData.type == PrizeItemData.PrizeType.Coin)
+        if (targetData.type == PrizeItemData.PrizeType.Coin)
         {
-            GameManager.instance.GainCoins(tragetData.coinItem.value, "Exchange");
+            GameManager.instance.GainCoins(targetData.coinItem.value, "Exchange");
             endCoin.gameObject.SetActive(true);
             endSkin.gameObject.SetActive(false);
-            endCoinText.text = string.Format(Localization.GetText("PrizeEndGetCoin"), tragetData.coinItem.value);
-            endCoinImage.sprite = tragetData.coinItem.iamge;
+            endCoinText.text = string.Format(Localization.GetText("PrizeEndGetCoin"), targetData.coinItem.value);
+            endCoinImage.sprite = targetData.coinItem.iamge;
         }
         else
         {
-            GameManager.instance.UnlockSkin(tragetData.skinItem.name);
-            GameManager.instance.SelectSkin(tragetData.skinItem.name);
+            GameManager.instance.UnlockSkin(targetData.skinItem.name);
+            GameManager.instance.SelectSkin(targetData.skinItem.name);
             endCoin.gameObject.SetActive(false);
             endSkin.gameObject.SetActive(true);
 
             for (int i = 0; i < 4; ++i)
             {
-                endSkinBody[i].sprite = tragetData.skinItem.GetBodySprite(i, 4);
+                endSkinBody[i].sprite = targetData.skinItem.GetBodySprite(i, 4);
                 endSkinBody[i].SetNativeSize();
             }
 
-            endSkinHead.sprite = tragetData.skinItem.headSprite;
+            endSkinHead.sprite = targetData.skinItem.headSprite;
 			endSkinHead.SetNativeSize ();
         }
 

@@ -17,7 +17,7 @@ public class ExchangeSkinPanel : Panel
             {
                 var obj = (Instantiate<PieceExchangeItem>(item));
                 obj.transform.SetParent(skinParent, false);
-                obj.skiname = skin.name;
+                obj.skinName = skin.name;
             }
         }
 

@@ -45,7 +45,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
     public SkillConfig[] skillConfigs;
     public Dictionary<string, Skin> skins = new Dictionary<string, Skin>();
-    public Dictionary<int, List<Skin>> levelSKins = new Dictionary<int, List<Skin>>();
+    public Dictionary<int, List<Skin>> levelSkins = new Dictionary<int, List<Skin>>();
     public List<Skin> puzzleSkins = new List<Skin>();
     public Dictionary<string, Sprite> skinSprites = new Dictionary<string, Sprite>();
     public int skinSpriteSheets = 1;
@@ -570,15 +570,15 @@ public class GameManager : MonoBehaviour, IStoreListener
             var skin = new Skin(i, skinConfigs[i]);
             skins.Add(skin.name, skin);
 
-            if (levelSKins.ContainsKey(skin.level))
+            if (levelSkins.ContainsKey(skin.level))
             {
-                levelSKins[skin.level].Add(skin);
+                levelSkins[skin.level].Add(skin);
             }
             else
             {
                 var list = new List<Skin>();
                 list.Add(skin);
-                levelSKins.Add(skin.level, list);
+                levelSkins.Add(skin.level, list);
             }
 
             if (skin.type == 3)
@@ -587,7 +587,7 @@ public class GameManager : MonoBehaviour, IStoreListener
             }
         }
 
-        foreach (var level in levelSKins.Values)
+        foreach (var level in levelSkins.Values)
         {
             level.Reverse();
         }
@@ -824,7 +824,7 @@ public class GameManager : MonoBehaviour, IStoreListener
 
     }
 
-    public void ExchangeSKin(string name)
+    public void ExchangeSkin(string name)
     {
         var skin = skins[name];
         EzAnalytics.LogEvent("Activity", "ExchangeSkin", name, 0);

@@ -87,9 +87,9 @@ public class Head : Body
 
     public override void StartInvincible()
     {
-        if (isInvincibleing == false)
+        if (isInvincible == false)
         {
-            isInvincibleing = true;
+            isInvincible = true;
             invincibleObj.SetActive(true);
 
             gameObject.layer = NMBaseController.GetInstance().sneakLayer;
@@ -98,9 +98,9 @@ public class Head : Body
 
     public override void StopInvincible()
     {
-        if (isInvincibleing == true)
+        if (isInvincible == true)
         {
-            isInvincibleing = false;
+            isInvincible = false;
             invincibleObj.SetActive(false);
 
             gameObject.layer = snake.gameObject.layer;
@@ -109,7 +109,7 @@ public class Head : Body
 
     public bool IsInvincible()
     {
-        return isInvincibleing;
+        return isInvincible;
     }
     #endregion
 

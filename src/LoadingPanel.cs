@@ -48,9 +48,9 @@ public class LoadingPanel : MonoBehaviour
             panel.gameObject.SetActive(true);
         }
 
-        var componment = panel.GetComponent<LoadingPanel>();
-        componment.timeout = timeout;
-        componment.loadingTime = 0;
+        var component = panel.GetComponent<LoadingPanel>();
+        component.timeout = timeout;
+        component.loadingTime = 0;
     }
 
     public static void StopLoading()

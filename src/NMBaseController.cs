@@ -366,7 +366,7 @@ public class NMBaseController : MonoBehaviour {
 		return Physics2D.OverlapCircleNonAlloc(position, radius, c2ds, bombLayerMask);
 	}
 
-	public int FindeEdibles(Vector2 position, float radius, Collider2D[] c2ds) {
+	public int FindEdibles(Vector2 position, float radius, Collider2D[] c2ds) {
 		return Physics2D.OverlapCircleNonAlloc(position, radius, c2ds, foodLayerMask | propLayerMask);
 	}
 

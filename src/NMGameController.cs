@@ -102,7 +102,7 @@ public class NMGameController : NMBaseController
     public void CreateTreatment(GameObject head)
     {
         NMTreatment treatment = Instantiate(treatmentObj);
-        treatment.traget = head;
+        treatment.target = head;
     }
 
     public override void WillGameOver()

@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class NMTreatment : MonoBehaviour {
 
-    public GameObject traget;
+    public GameObject target;
     public float time = 1;
 
 	// Use this for initialization
@@ -16,9 +16,9 @@ public class NMTreatment : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if(traget != null)
+		if(target != null)
         {
-            transform.position = traget.transform.position;
+            transform.position = target.transform.position;
         }
 	}
 

@@ -7,28 +7,28 @@ using UnityEngine.UI;
 
 public class PieceExchangeItem : MonoBehaviour
 {
-    public string skiname;
+    public string skinName;
     public Image image;
     public Text pieceText;
 
     void Start()
     {
-        image.sprite = GameManager.instance.skinSprites[skiname + "_puzzle"];
+        image.sprite = GameManager.instance.skinSprites[skinName + "_puzzle"];
         GetComponent<Button>().onClick.AddListener(OnClick);
     }
 
     void Update()
     {
-        pieceText.text = GameManager.instance.PuzzleCount(skiname) + "/" + GameManager.instance.skins[skiname].piece;
+        pieceText.text = GameManager.instance.PuzzleCount(skinName) + "/" + GameManager.instance.skins[skinName].piece;
     }
 
     public void OnClick()
     {
-        int piece = GameManager.instance.skins[skiname].piece;
-        if (GameManager.instance.PuzzleCount(skiname) >= piece)
+        int piece = GameManager.instance.skins[skinName].piece;
+        if (GameManager.instance.PuzzleCount(skinName) >= piece)
         {
-            GameManager.instance.IncreasePuzzle(skiname, -piece);
-            GameManager.instance.ExchangeSKin(skiname);
+            GameManager.instance.IncreasePuzzle(skinName, -piece);
+            GameManager.instance.ExchangeSkin(skinName);
             Destroy(gameObject);
         }
         else

@@ -38,7 +38,7 @@ public class PrizePanel : Panel {
 	
 	private Scrollbar scrollbar;
 	
-	private Transform endPannel;
+	private Transform endPanel;
 	private Transform endSkin;
 	private Image[] endSkinBody = new Image[4];
 	private Image endSkinHead;
@@ -63,8 +63,8 @@ public class PrizePanel : Panel {
 	/// </summary>
 	private List<PrizeItemData>[] skinDatas = new List<PrizeItemData>[4];
 	private List<PrizeItemData> prizeItemDatas = new List<PrizeItemData>();
-	private PrizeItemData tragetData;
-	private PrizeItem tragetItem;
+	private PrizeItemData targetData;
+	private PrizeItem targetItem;
 	
 	private float _delayTime = 0f;
 	public float delayTime {
@@ -83,7 +83,7 @@ public class PrizePanel : Panel {
 		rectTransform = GameObject.Find("Canvas").GetComponent<RectTransform>();
 		innerPanel = transform.Find("Panel").gameObject;
 		// InitView needs the list and the winner from InitData to create the items and find
-		// tragetItem.
+		// targetItem.
 		InitData();
 		InitView();
 		InitInnerPanel();
@@ -128,7 +128,7 @@ public class PrizePanel : Panel {
 				var kv = prizeItemDatas[i];
 				
 				if (kv.type == PrizeItemData.PrizeType.Coin && Mathf.Abs(kv.coinItem.value - freeCoinValue) <= 100) {
-					tragetData = kv;
+					targetData = kv;
 					break;
 				}
 			}
@@ -139,7 +139,7 @@ public class PrizePanel : Panel {
 				var kv = prizeItemDatas[i];
 				
 				if (kv.type == PrizeItemData.PrizeType.Skin && kv.skinItem.name == freeSkinName) {
-					tragetData = kv;
+					targetData = kv;
 					break;
 				}
 			}
@@ -155,14 +155,14 @@ public class PrizePanel : Panel {
 				temp += skinLevelPro[i];
 				if (rate < temp) {
 					if (skinDatas[i] != null && skinDatas[i].Count > 0) {
-						tragetData = skinDatas[i][UnityEngine.Random.Range(0, skinDatas[i].Count)];
+						targetData = skinDatas[i][UnityEngine.Random.Range(0, skinDatas[i].Count)];
 						break;
 					}
 				}
 			}
 		}
 
-		if (tragetData == null) {
+		if (targetData == null) {
 			// With five or more openings left, a skin can still be drawn by the skinPro weights. A
 			// roll past the total weight draws no skin here.
 			if (GameManager.instance.skinCountdown >= 5) {
@@ -172,7 +172,7 @@ public class PrizePanel : Panel {
 					temp += skinPro[i];
 					if (rate < temp) {
 						if (skinDatas[i] != null && skinDatas[i].Count > 0) {
-							tragetData = skinDatas[i][UnityEngine.Random.Range(0, skinDatas[i].Count)];
+							targetData = skinDatas[i][UnityEngine.Random.Range(0, skinDatas[i].Count)];
 							break;
 						}
 					}
@@ -180,7 +180,7 @@ public class PrizePanel : Panel {
 			}
 		}
 			
-		if (tragetData == null) {
+		if (targetData == null) {
 		    var rate = UnityEngine.Random.Range(0f, 1f);
 		    var temp = 0f;
 		    var coin = coinPrizes[3].value;
@@ -199,13 +199,13 @@ public class PrizePanel : Panel {
 			    var kv = prizeItemDatas[i];
 			
 			    if (kv.type == PrizeItemData.PrizeType.Coin && kv.coinItem.value == coin) {
-				    tragetData = kv;
+				    targetData = kv;
 				    break;
 			    }
 		    }
 		}
 		
-		if (tragetData != null && tragetData.type == PrizeItemData.PrizeType.Skin) {
+		if (targetData != null && targetData.type == PrizeItemData.PrizeType.Skin) {
 			// Any skin win restarts the countdown at cageGetSkinTimes.
 			GameManager.instance.skinCountdown = GameManager.instance.cageGetSkinTimes;
 		}
@@ -222,8 +222,8 @@ public class PrizePanel : Panel {
 			itemWidth = item.width;
 			contentWidth += itemWidth;
 			
-			if (prizeItemDatas[i] == tragetData) {
-				tragetItem = item;
+			if (prizeItemDatas[i] == targetData) {
+				targetItem = item;
 			}
 			
 		}
@@ -235,7 +235,7 @@ public class PrizePanel : Panel {
 	}
 	
 	private void InitInnerPanel() {
-		endPannel = transform.Find("EndPanel");
+		endPanel = transform.Find("EndPanel");
 		endSkin = transform.Find("EndPanel/Skin");
 		endCoin = transform.Find("EndPanel/Coin");
 		endCoinText = transform.Find("EndPanel/Coin/Desc").GetComponent<Text>();
@@ -283,35 +283,35 @@ public class PrizePanel : Panel {
 		lerp = true;
 		// For example, a winner at 0.3 gives an end value of 1.7, which shows as 0.3 after the bar
 		// has passed 1.
-		endValue = 2 - tragetItem.scrollValue;
+		endValue = 2 - targetItem.scrollValue;
 		tempValue = 0f;
 	}
 	
 	public void OnPrizeComplete() {
-		endPannel.gameObject.SetActive(true);
-		EzAnalytics.LogEvent("PrizeResult", tragetData.type == PrizeItemData.PrizeType.Coin ? "Coin" : "Skin", tragetData.type == PrizeItemData.PrizeType.Coin ? ""+tragetData.coinItem.value : tragetData.skinItem.name);
+		endPanel.gameObject.SetActive(true);
+		EzAnalytics.LogEvent("PrizeResult", targetData.type == PrizeItemData.PrizeType.Coin ? "Coin" : "Skin", targetData.type == PrizeItemData.PrizeType.Coin ? ""+targetData.coinItem.value : targetData.skinItem.name);
 		
-		if (tragetData.type == PrizeItemData.PrizeType.Coin) {
+		if (targetData.type == PrizeItemData.PrizeType.Coin) {
             // Coins are granted only here, when the scroll ends. A skin win is both unlocked and
             // selected.
-            GameManager.instance.GainCoins(tragetData.coinItem.value, "Case");
+            GameManager.instance.GainCoins(targetData.coinItem.value, "Case");
 			endCoin.gameObject.SetActive(true);
 			endSkin.gameObject.SetActive(false);
-			endCoinText.text = string.Format(Localization.GetText("PrizeEndGetCoin"), tragetData.coinItem.value);
-			endCoinImage.sprite = tragetData.coinItem.iamge;
+			endCoinText.text = string.Format(Localization.GetText("PrizeEndGetCoin"), targetData.coinItem.value);
+			endCoinImage.sprite = targetData.coinItem.iamge;
 		}
 		else {
-			GameManager.instance.UnlockSkin(tragetData.skinItem.name);
-			GameManager.instance.SelectSkin(tragetData.skinItem.name);
+			GameManager.instance.UnlockSkin(targetData.skinItem.name);
+			GameManager.instance.SelectSkin(targetData.skinItem.name);
 			endCoin.gameObject.SetActive(false);
 			endSkin.gameObject.SetActive(true);
 			for (int i = 0; i < 4; i++) {
 				// The end panel draws the skin with four body sprites, where the strip cells use
 				// three.
-				endSkinBody[i].sprite = tragetData.skinItem.GetBodySprite(i, 4);
+				endSkinBody[i].sprite = targetData.skinItem.GetBodySprite(i, 4);
 				endSkinBody[i].SetNativeSize();
 			}
-			endSkinHead.sprite = tragetData.skinItem.headSprite;
+			endSkinHead.sprite = targetData.skinItem.headSprite;
 			endSkinHead.SetNativeSize();
 		}
 	}

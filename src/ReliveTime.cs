@@ -9,7 +9,7 @@ public class ReliveTime : MonoBehaviour
     private Text timeText;
     private TweenFillAmount tween;
     private float currentTime;
-    private bool stoped;
+    private bool stopped;
 
     // Use this for initialization
     void Start()
@@ -20,7 +20,7 @@ public class ReliveTime : MonoBehaviour
         timeText.text = currentTime + "";
         tween.onValueUpdate.AddListener(delegate(float time)
         {
-            if (stoped)
+            if (stopped)
             {
                 tween.Stop();
             }
@@ -41,12 +41,12 @@ public class ReliveTime : MonoBehaviour
 
     public void OnTweenComplete()
     {
-        if(!stoped)
+        if(!stopped)
             closeEvent.Invoke();
     }
 
     public void SetStop()
     {
-        stoped = true;
+        stopped = true;
     }
 }

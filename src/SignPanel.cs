@@ -36,7 +36,7 @@ public class SignPanel : Panel
     private GameObject day7Skin;
 
     private PrizeItemData[] prizeItemDatas = new PrizeItemData[7];
-    PrizeItemData tragetData;
+    PrizeItemData targetData;
 
     // Use this for initialization
     void Start()
@@ -152,34 +152,34 @@ public class SignPanel : Panel
         dayTitleBgs[GameManager.instance.continuousSignCount - 1].color = itemTitleBgColors[1];
         daySigneds[GameManager.instance.continuousSignCount - 1].gameObject.SetActive(true);
         endPanel.SetActive(true);
-        tragetData = prizeItemDatas[GameManager.instance.continuousSignCount - 1];
+        targetData = prizeItemDatas[GameManager.instance.continuousSignCount - 1];
 
 		EzAnalytics.LogEvent ("Sign", GameManager.instance.continuousSignCount + "");
 
         endTitleText.text = string.Format(Localization.GetText("SignHint"), GameManager.instance.continuousSignCount);
 
-        if (tragetData.type == PrizeItemData.PrizeType.Coin)
+        if (targetData.type == PrizeItemData.PrizeType.Coin)
         {
-            GameManager.instance.GainCoins(tragetData.coinItem.value, "Sign");
+            GameManager.instance.GainCoins(targetData.coinItem.value, "Sign");
             endCoin.gameObject.SetActive(true);
             endSkin.gameObject.SetActive(false);
-            endCoinText.text = "x " + tragetData.coinItem.value;
-            endCoinImage.sprite = tragetData.coinItem.iamge;
+            endCoinText.text = "x " + targetData.coinItem.value;
+            endCoinImage.sprite = targetData.coinItem.iamge;
         }
         else
         {
-            GameManager.instance.UnlockSkin(tragetData.skinItem.name);
-            GameManager.instance.SelectSkin(tragetData.skinItem.name);
+            GameManager.instance.UnlockSkin(targetData.skinItem.name);
+            GameManager.instance.SelectSkin(targetData.skinItem.name);
             endCoin.gameObject.SetActive(false);
             endSkin.gameObject.SetActive(true);
 
             for (int i = 0; i < 4; ++i)
             {
-                endSkinBody[i].sprite = tragetData.skinItem.GetBodySprite(i, 4);
+                endSkinBody[i].sprite = targetData.skinItem.GetBodySprite(i, 4);
                 endSkinBody[i].SetNativeSize();
             }
 
-            endSkinHead.sprite = tragetData.skinItem.headSprite;
+            endSkinHead.sprite = targetData.skinItem.headSprite;
             endSkinHead.SetNativeSize();
         }
 

@@ -111,7 +111,7 @@ public class Skill : MonoBehaviour
         snake.Shrink(snake.scale);
     }
 
-    public virtual void OnExhaused()
+    public virtual void OnExhausted()
     {
         Deactivate();
     }

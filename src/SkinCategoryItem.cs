@@ -10,7 +10,7 @@ public class SkinCategoryItem : MonoBehaviour
     public SkinItem skinItemObj;
     void Start()
     {
-        List<Skin> skins = GameManager.instance.levelSKins[level];
+        List<Skin> skins = GameManager.instance.levelSkins[level];
         foreach (Skin skin in skins)
         {
             SkinItem item = Instantiate(skinItemObj);

@@ -7,7 +7,7 @@ public class SkinItem : MonoBehaviour
     GameObject marker;
     GameObject selected;
     Image bgImage;
-    Image lebelBgImage;
+    Image labelBgImage;
     Image coinBgImage;
     Image pieceBgImage;
     Image descBgImage;
@@ -34,7 +34,7 @@ public class SkinItem : MonoBehaviour
             {
                 bgImage.sprite = GameManager.instance.skinPuzzleSprite;
                 descBgImage.color =
-                lebelBgImage.color =
+                labelBgImage.color =
                 pieceBgImage.color =
                 coinBgImage.color = GameManager.instance.skinPuzzleColor;
                 pieceText.color =
@@ -49,7 +49,7 @@ public class SkinItem : MonoBehaviour
                 this.bgImage.color =
                 this.coinBgImage.color =
                 this.pieceBgImage.color =
-                this.lebelBgImage.color = GameManager.instance.skinLevelColors[value.level];
+                this.labelBgImage.color = GameManager.instance.skinLevelColors[value.level];
                 labelText.color =
                 dotImage.color =
                 coinText.color =
@@ -81,12 +81,12 @@ public class SkinItem : MonoBehaviour
         selected = transform.Find("Selected").gameObject;
         marker = transform.Find("Cover").gameObject;
         bgImage = GetComponent<Image>();
-        lebelBgImage = transform.Find("Labelbg").GetComponent<Image>();
+        labelBgImage = transform.Find("Labelbg").GetComponent<Image>();
         coinBgImage = transform.Find("Coin").GetComponent<Image>();
         pieceBgImage = transform.Find("Piece").GetComponent<Image>();
         descBgImage = transform.Find("DescBg").GetComponent<Image>();
         dotImage = this.descBgImage.transform.Find("Dot").GetComponent<Image>();
-        labelText = lebelBgImage.transform.Find("Text").GetComponent<Text>();
+        labelText = labelBgImage.transform.Find("Text").GetComponent<Text>();
         coinText = transform.Find("Coin/Cost").GetComponent<Text>();
         pieceText = transform.Find("Piece/Text").GetComponent<Text>();
         GetComponent<Button>().onClick.AddListener(() =>

@@ -9,7 +9,7 @@ public class Snake : MonoBehaviour
     public Head head;
     public Body lastBody; 
     public Body initLastBody; 
-    public Body recyledBody;
+    public Body recycledBody;
     public float trackInterval;
     public float moveSpeed;
     public float maxTurnAngle;
@@ -352,7 +352,7 @@ public class Snake : MonoBehaviour
         {
             scanRadius = 2;
             head.StartMagnet();
-            count = NMBaseController.GetInstance().FindeEdibles(this.head.transform.position, scanRadius, foodC2Ds);
+            count = NMBaseController.GetInstance().FindEdibles(this.head.transform.position, scanRadius, foodC2Ds);
         }
         else
         {
@@ -406,10 +406,10 @@ public class Snake : MonoBehaviour
 
     void AddBody(int index)
     {
-        Body newBody = this.recyledBody;
+        Body newBody = this.recycledBody;
         if (newBody != null)
         {
-            this.recyledBody = newBody.nextBody;
+            this.recycledBody = newBody.nextBody;
             newBody.nextBody = null;
             newBody.gameObject.SetActive(true);
             newBody.sprite = this.skin.GetBodySprite(index - 1, this.length);
@@ -449,15 +449,15 @@ public class Snake : MonoBehaviour
     {
         this.lastBody.StopSneak();
 
-        this.lastBody.nextBody = this.recyledBody;
-        this.recyledBody = this.lastBody;
+        this.lastBody.nextBody = this.recycledBody;
+        this.recycledBody = this.lastBody;
         this.lastBody = this.lastBody.prevBody;
         if (this.lastBody.index > 0)
         {
             this.lastBody.sprite = this.skin.GetBodySprite(this.lastBody.index - 1, this.length);
         }
         this.lastBody.nextBody = null;
-        this.recyledBody.gameObject.SetActive(false);
+        this.recycledBody.gameObject.SetActive(false);
 
     }
     void UpdateScale()
@@ -604,7 +604,7 @@ public class Snake : MonoBehaviour
             }
             else
             {
-                this.skill.OnExhaused();
+                this.skill.OnExhausted();
             }
         }
     }
@@ -721,9 +721,9 @@ public class Snake : MonoBehaviour
         {
             this.length += GameManager.instance.skinSkillLength;
         }
-        this.lastBody.nextBody = this.recyledBody;
+        this.lastBody.nextBody = this.recycledBody;
         this.lastBody = this.initLastBody;
-        this.recyledBody = this.lastBody.nextBody;
+        this.recycledBody = this.lastBody.nextBody;
         Body curBody = this.head.nextBody;
         if (isPlayer&&skin!=GameManager.instance.playerSkin)
         {
@@ -737,7 +737,7 @@ public class Snake : MonoBehaviour
             }
 
         }
-        while (curBody != this.recyledBody)
+        while (curBody != this.recycledBody)
         {
             curBody.gameObject.SetActive(true);
             curBody.transform.position = this.head.transform.position;
