@@ -1,7 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
 
-// Home scene jobs 1-10, 22 and 23 of JOBS.md, driven through the host as a player does.
+// The Home scene, its panels and the calls they reach, driven through the host as a player does.
 public class HomeTests
 {
     const string Home = "scene Home";

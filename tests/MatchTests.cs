@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Text.RegularExpressions;
 
-// Classic match jobs 14-18 of JOBS.md, driven through the host as a player does.
+// The classic match, its boss and its game-over panels, driven through the host as a player does.
 public class MatchTests
 {
     public const string Loop = "axis 1 0; wait 1; axis 0 1; wait 1; axis -1 0; wait 1; axis 0 -1; wait 1; ";

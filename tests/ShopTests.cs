@@ -1,4 +1,4 @@
-// Shop scene jobs 11-13 of JOBS.md, driven through the host as a player does.
+// The Shop scene: skins, skills and coins, driven through the host as a player does.
 public class ShopTests
 {
     const string Shop = "wait 1; click Canvas/Shop; wait 1; ";

@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-// Survival jobs 19-21 of JOBS.md (and the kill hints of job 14), driven through the host as a player does.
+// The survival lobby, match and game over (and the kill hints of the classic match), driven through the host as a player does.
 public class SurvivalTests
 {
     const string Six = "click Canvas/NMPlayer; click Canvas/NMPlayer; click Canvas/NMPlayer; click Canvas/NMPlayer; click Canvas/NMPlayer; click Canvas/NMPlayer; ";
