@@ -21,7 +21,7 @@ public class ActivityPiecePanel : Panel
         {
             for(int i = 0;i< GameManager.instance.pieceMessage.Count;i++)
             {
-                var item = (Instantiate<VirusesPieceItem>(itemObj));
+                var item = Instantiate(itemObj);
                 item.transform.SetParent(itemParent, false);
                 item.skinName = GameManager.instance.pieceMessage[i].name;
                 item.number = GameManager.instance.pieceMessage[i].num;

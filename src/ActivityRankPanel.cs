@@ -27,7 +27,7 @@ public class ActivityRankPanel : Panel
 
             for (int i = 0; i < infos.Count; i++)
             {
-                var item = (Instantiate<ActivityRankItem>(itemObj));
+                var item = Instantiate(itemObj);
                 item.transform.SetParent(itemParent, false);
                 // Rows are numbered by list position, so infos[0] is shown as rank 1.
                 item.rank = i + 1;

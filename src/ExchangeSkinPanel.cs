@@ -15,7 +15,7 @@ public class ExchangeSkinPanel : Panel
         {
             if(!GameManager.instance.IsSkinUnlocked(skin.name))
             {
-                var obj = (Instantiate<PieceExchangeItem>(item));
+                var obj = Instantiate(item);
                 obj.transform.SetParent(skinParent, false);
                 obj.skinName = skin.name;
             }
