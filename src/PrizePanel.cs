@@ -125,10 +125,10 @@ public class PrizePanel : Panel {
 		// pays the skin named freeSkinName, but only if that skin is still in the draw.
 		if (GameManager.instance.openCageCount == 1) {
 			for (int i = 0; i < prizeItemDatas.Count; i++) {
-				var kv = prizeItemDatas[i];
+				var data = prizeItemDatas[i];
 				
-				if (kv.type == PrizeItemData.PrizeType.Coin && Mathf.Abs(kv.coinItem.value - freeCoinValue) <= 100) {
-					targetData = kv;
+				if (data.type == PrizeItemData.PrizeType.Coin && Mathf.Abs(data.coinItem.value - freeCoinValue) <= 100) {
+					targetData = data;
 					break;
 				}
 			}
@@ -136,10 +136,10 @@ public class PrizePanel : Panel {
 		}
 		else if (GameManager.instance.openCageCount == 2) {
 			for (int i = 0; i < prizeItemDatas.Count; i++) {
-				var kv = prizeItemDatas[i];
+				var data = prizeItemDatas[i];
 				
-				if (kv.type == PrizeItemData.PrizeType.Skin && kv.skinItem.name == freeSkinName) {
-					targetData = kv;
+				if (data.type == PrizeItemData.PrizeType.Skin && data.skinItem.name == freeSkinName) {
+					targetData = data;
 					break;
 				}
 			}
@@ -196,10 +196,10 @@ public class PrizePanel : Panel {
 		    }
 		    
 		    for (int i = 0; i < prizeItemDatas.Count; i++) {
-			    var kv = prizeItemDatas[i];
+			    var data = prizeItemDatas[i];
 			
-			    if (kv.type == PrizeItemData.PrizeType.Coin && kv.coinItem.value == coin) {
-				    targetData = kv;
+			    if (data.type == PrizeItemData.PrizeType.Coin && data.coinItem.value == coin) {
+				    targetData = data;
 				    break;
 			    }
 		    }
